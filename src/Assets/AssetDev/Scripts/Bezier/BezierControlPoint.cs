@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class BezierControlPoint : MonoBehaviour
+{
+    [HideInInspector]
+    [SerializeField]
+    private BezierPath m_bezier_path;
+
+    public BezierPath BezierPath
+    {
+        get { return m_bezier_path; }
+        set { m_bezier_path = value; }
+    }
+}

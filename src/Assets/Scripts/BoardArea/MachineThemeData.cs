@@ -1,0 +1,6 @@
+public class MachineThemeData
+{
+	public int id;
+
+	public int unlock_level;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+public class CombineStatic : MonoBehaviour
+{
+	void Awake()
+	{
+		StaticBatchingUtility.Combine(gameObject);
+	}
+}

@@ -1,0 +1,10 @@
+public class ToastManager : Module<ToastManager>
+{
+	public enum Side
+	{
+		Invalid = -1,
+		Left,
+		Right,
+		Bottom
+	}
+}

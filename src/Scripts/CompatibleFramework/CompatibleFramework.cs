@@ -1,0 +1,7 @@
+using AnimationOrTween;
+using UnityEngine;
+
+public class TAGPItem : MonoBehaviour
+{
+	public ItemCollectable associateItem;
+}

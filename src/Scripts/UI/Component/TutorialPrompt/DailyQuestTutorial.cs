@@ -1,0 +1,47 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class DailyQuestTutorial : TutorialPrompt
+{
+    [SerializeField]
+    Transform dialog;
+    [SerializeField]
+    UIButton button;
+
+    public override void Show()
+    {
+        transform.localPosition = GUIManager.MainPage.DailyQuestButtonLcoation + Vector3.right * 40;
+        button.transform.localPosition = -Vector3.up * 40;
+        EventDelegate.Add(button.onClick, OnButtonClickListener);
+        dialog.transform.localScale = Vector3.zero;
+        base.Show();
+        TutorialManager.Instance.ButtonScreen.gameObject.SetActive(true);
+        TutorialManager.Instance.ButtonScreen.enabled = false;
+        this.ExecuteAfterDelay_Extend(delayTime, () =>
+        {
+            TutorialManager.Instance.ButtonScreen.enabled = true;
+        });
+        dialog.transform.DOScale(1f, 0.4f).
+            SetEase(Ease.OutBack).SetUpdate(true);
+        TutorialManager.Instance.Mask.clipTexture = texture_Mask;
+        TutorialManager.Instance.Mask.gameObject.SetActive(true);
+        // Action bar is higher than normal sprite square
+        TutorialManager.Instance.Mask.depth = 6;
+        TutorialManager.Instance.Mask.baseClipRegion = new Vector4(GUIManager.MainPage.DailyQuestButtonLcoation.x, GUIManager.MainPage.DailyQuestButtonLcoation.y, 150, 150);
+    }
+
+    public override void HideTutorial()
+    {
+        TutorialManager.Instance.ButtonScreen.gameObject.SetActive(false);
+        //if Tutorial is hide without clicked on the button, the mask is still there.
+        //close mask
+        TutorialManager.Instance.Mask.gameObject.SetActive(false);
+        base.HideTutorial();
+    }
+
+    void OnButtonClickListener()
+    {
+        EventDelegate.Execute(GUIManager.MainPage.ButtonDailyQuest.onClick);
+        TutorialManager.Instance.button_clicked();
+    }
+}
