@@ -57,7 +57,7 @@ public class GUIPopup : MonoBehaviour {
 		OnValidate();
 	}
 	
-	protected virtual void ShowInternal(Action onHide) {
+	protected virtual void ShowInternal(Action onHide = null) {
 		enabled = true;
 		if(CurrentPopup == this)return;
 		

@@ -430,6 +430,39 @@ public static class GameHelperCD
         return null;
     }
 
+	public static void SetLocalPosX(this Transform transform, float x)
+	{
+		Vector3 position = transform.localPosition;
+		position.x = x;
+		transform.localPosition = position;
+	}
+
+	public static void SetLocalPosY(this Transform transform, float y)
+	{
+		Vector3 position = transform.localPosition;
+		position.y = y;
+		transform.localPosition = position;
+	}
+
+	public static void SetLocalPosZ(this Transform transform, float z)
+	{
+		Vector3 position = transform.localPosition;
+		position.z = z;
+		transform.localPosition = position;
+	}
+
+	public static void SetLocalZ(this Transform transform, float z)
+	{
+		SetLocalPosZ(transform, z);
+	}
+
+	public static void SetPosY(this Transform transform, float y)
+	{
+		Vector3 position = transform.position;
+		position.y = y;
+		transform.position = position;
+	}
+
 	public static void reset_locals(this Transform transform)
 	{
 		transform.localPosition = Vector3.zero;
@@ -569,6 +602,34 @@ public static class GameHelperCD
         }
         script.StartCoroutine(wait_routine(action, delay, end_of_frame));
     }
+
+	public static Coroutine ExecuteAfterDelay_Extend(this MonoBehaviour script, float delay, Action action)
+	{
+		return script.StartCoroutine(wait_routine(action, delay, false));
+	}
+
+	public static Coroutine ExecuteAfterFrames_Extend(this MonoBehaviour script, int frame_count, Action action)
+	{
+		return script.StartCoroutine(wait_frames_routine(action, frame_count));
+	}
+
+	public static Coroutine ExecuteUponCondition_Extend(this MonoBehaviour script, Func<bool> condition, Action action)
+	{
+		return script.StartCoroutine(wait_until_routine(action, condition));
+	}
+
+	private static IEnumerator wait_frames_routine(Action action, int frame_count)
+	{
+		for (int i = 0; i < frame_count; i++)
+		{
+			yield return null;
+		}
+
+		if (action != null)
+		{
+			action();
+		}
+	}
 
 	private static IEnumerator wait_routine(Action action, float delay, bool end_of_frame)
     {

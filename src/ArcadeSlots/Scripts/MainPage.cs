@@ -401,7 +401,7 @@ public class MainPage : GUIPage
 	{
 		HideGUIPopup();
 
-		Timer.Register(0.5f, delegate() {
+		AK.Timer.Register(0.5f, delegate() {
 			DailyQuestManager.Instance.OnShowDailyQuestPageReciever(ShowMainPage);
 		});
 
@@ -415,7 +415,7 @@ public class MainPage : GUIPage
 
 		HideGUIPopup();
 
-		Timer.Register (0.5f, delegate() {
+		AK.Timer.Register (0.5f, delegate() {
 			GUIManager.PrizeCollectionPage.Show (ShowMainPage);
 		});
 
@@ -426,7 +426,7 @@ public class MainPage : GUIPage
 	{
 		HideGUIPopup();
 
-		Timer.Register (0.5f, delegate() {
+		AK.Timer.Register (0.5f, delegate() {
 			GUIManager.BadgeCollectionPage.Show (ShowMainPage);
 		});
 	}
@@ -440,7 +440,7 @@ public class MainPage : GUIPage
 	{
 		HideGUIPopup();
 
-		Timer.Register(0.5f, delegate() {
+		AK.Timer.Register(0.5f, delegate() {
 			GUIManager.PiggyBankDialog.Show (ShowMainPage);
 		});
 
@@ -470,7 +470,7 @@ public class MainPage : GUIPage
 	{
 		HideGUIPopup();
 		
-		Timer.Register(0.5f, delegate() {
+		AK.Timer.Register(0.5f, delegate() {
 			GUIManager.MachineThemePage.Show (ShowMainPage);
 		});
 
@@ -967,7 +967,7 @@ public class MainPage : GUIPage
 			fx_PiggyBank.Play();
 			fx_PiggyBank.transform.DOLocalRotate(new Vector3(0, 0, 60), 1.5f);
 
-			Timer.Register(1.0f, ResetPiggyBankAddedFX);
+			AK.Timer.Register(1.0f, ResetPiggyBankAddedFX);
 
 			isPiggyBankAddedFXShowing = true;
 		}

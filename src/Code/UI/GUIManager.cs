@@ -277,7 +277,7 @@ public class GUIManager : Module<GUIManager>
     {
         base.AttemptToInitialize();
 
-        GUIPage.OnPageChangeEvent += this.UpdateGUIMode;
+        GUIPage.OnPageChangeEvent += UpdateGUIMode;
 
         for (int i = 0; i < allPopups.Length; ++i)
         {

@@ -39,7 +39,7 @@ public class CoinTowerDoor : MonoBehaviour
     public void OpenCoinTowerDoor()
     {
         doorAnimator.Play("Open");
-        Timer.Register(0.4f, PlayDoorDecorationAnimation);
+        AK.Timer.Register(0.4f, PlayDoorDecorationAnimation);
         doorDecorationAnimator.enabled = true;
         for(int i = 0; i < doorColliders.Length; i++)
         {

@@ -141,7 +141,7 @@ public class Coin : ItemCollectable, IWeightedObject {
 		m_spawn_type = spawn_type;
 	}
 
-	public void arrive_from_shower(bool bonus_coin) {
+	public void arrive_from_shower(bool bonus_coin = false) {
 		StartCoroutine(arrive_from_shower_coroutine(bonus_coin));
 	}
 
@@ -372,7 +372,7 @@ public class Coin : ItemCollectable, IWeightedObject {
 		return coin_script;
 	}
 
-	public static Coin spawn(GameObject coin_prefab, Vector3 location, Quaternion rotation, Coin.CoinSpawnType spawn_type, bool has_sparkle = false, bool? force_box_collider = null, int ftue_index = -1, bool doTemporaryDrag = false) {
+	public static Coin spawn(GameObject coin_prefab, Vector3 location, Quaternion rotation, Coin.CoinSpawnType spawn_type = Coin.CoinSpawnType.Normal, bool has_sparkle = false, bool? force_box_collider = null, int ftue_index = -1, bool doTemporaryDrag = false) {
 		Coin coin_script = Coin.instantiate_coin(coin_prefab, location, rotation);
 		if( coin_script == null ) {
 				return null;

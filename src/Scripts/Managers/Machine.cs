@@ -380,7 +380,7 @@ public abstract class Machine : MonoBehaviour
 
     public static event Action OnRaiseWallEvent;
 
-    public abstract Coin get_random_special_coin_prefab(bool update_weights);
+    public abstract Coin get_random_special_coin_prefab(bool update_weights = true);
     public abstract Coin get_coin_prefab_from_type(string group_id, string item_id = null);
     public abstract void spawn_special();
     public abstract Coin handle_basic_coin_landing_conversion(Coin landed_coin);
@@ -703,7 +703,7 @@ public abstract class Machine : MonoBehaviour
 
     private int m_pause_counter = 0;
     public bool IsPaused { get; private set; }
-    public virtual void pause(bool pause, bool clear_prior_pauses = false)
+    public virtual void pause(bool pause = false, bool clear_prior_pauses = false)
     {
         if (clear_prior_pauses)
         {

@@ -133,7 +133,7 @@ public class RewardBoxManager : Module<RewardBoxManager>
 		});
 	}
 	
-	public void AddPrizeToDisplay(string prizeDataID, GameObject prizeToDisplay, Vector3 original, int specificIndex, bool skipAnimation = false)
+	public void AddPrizeToDisplay(string prizeDataID, GameObject prizeToDisplay, Vector3 original = default(Vector3), int specificIndex = 0, bool skipAnimation = false)
 	{
 		if (prizeDic == null)
 		{

@@ -162,7 +162,7 @@ public class ChestRewardDialog : GUIPopup
         label_Hint_Suitcase.gameObject.SetActive(false);
 
 
-        Timer.Register(IsCurrentChestSuitcase ? 0.8f : 1.25f, () =>
+        AK.Timer.Register(IsCurrentChestSuitcase ? 0.8f : 1.25f, () =>
             {
                 UpdateHintDiaplay();
             }
@@ -376,7 +376,7 @@ public class ChestRewardDialog : GUIPopup
             {
                 if (isFirstReward)
                 {
-                    Timer.Register(1.0f, () =>
+                    AK.Timer.Register(1.0f, () =>
                         {
                             fx_ChestOepn_Suitcase.Clear();
                             fx_ChestOepn_Suitcase.Play();
@@ -510,7 +510,7 @@ public class ChestRewardDialog : GUIPopup
             giveRewardDelay = (!isFirstReward) ? 0.1f : 0.3f;
             preparDuration = (!isFirstReward) ? 0.1f : 0.5f;
 
-            Timer.Register(2.0f, OnRewardMovementCompleteListener);
+            AK.Timer.Register(2.0f, OnRewardMovementCompleteListener);
         }
 
         // get the reward 

@@ -17,6 +17,9 @@ public static class Constant
             { (int)BoostType.InstantBoostEarthquake , new BoostDataMapping("2003", "1029", "shake") },
             { (int)BoostType.InstantBoostJackpotSequence , new BoostDataMapping("2004", "1028", "rarekey") },
             { (int)BoostType.InstantBoostMegaPushWithCoinWave , new BoostDataMapping("2005", "1026", "bonustime") },
+            { (int)BoostType.TimedBoostBonusMode , new BoostDataMapping("1005", "1002") },
+            { (int)BoostType.TimedBoostMultiplierShakePoints , new BoostDataMapping("1006", "1029") },
+            { (int)BoostType.InstantBoostSpeedDozer , new BoostDataMapping("2006", "1012") },
         };
     }
 

@@ -158,6 +158,20 @@ public class FileUtils
 	}
 
 	/// <summary>
+	/// 读取文件，不存在则返回 null
+	/// </summary>
+	/// <param name="filePath"></param>
+	/// <returns></returns>
+	public static byte[] ReadFile(string filePath)
+	{
+		if (File.Exists(filePath) == false)
+		{
+			return null;
+		}
+		return File.ReadAllBytes(filePath);
+	}
+
+	/// <summary>
 	/// 检查文件存在
 	/// </summary>
 	/// <param name="filePath"></param>

@@ -60,7 +60,7 @@ public static class CoinConverter
    }
 
    public static Coin convert_closest_coin_to_specific_special(Vector3 point, GameObject coin_prefab,
-      bool play_sfx, Coin.CoinSpawnType spawn_type = Coin.CoinSpawnType.Normal, int ftue_index = -1,bool destorySelf = false)
+      bool log_data, Coin.CoinSpawnType spawn_type = Coin.CoinSpawnType.Normal, int ftue_index = -1,bool destorySelf = false)
    {
       Coin closest = get_closest_coin_to_point(point);
       if (closest == null)
@@ -68,7 +68,7 @@ public static class CoinConverter
          return null;
       }
 
-      return convert_coin_to_special(closest, coin_prefab, play_sfx, spawn_type, ftue_index,destorySelf);
+      return convert_coin_to_special(closest, coin_prefab, log_data, spawn_type, ftue_index,destorySelf);
    }
 
 
@@ -110,7 +110,7 @@ public static class CoinConverter
    }
 
    public static Coin convert_random_coin_to_specific_special(GameObject coin_prefab,
-      bool play_sfx, Coin.CoinSpawnType spawn_type = Coin.CoinSpawnType.Normal, bool destorySelf = false)
+      bool log_data, Coin.CoinSpawnType spawn_type = Coin.CoinSpawnType.Normal, bool destorySelf = false)
    {
       Coin random = get_random_coin_to_convert();
 
@@ -118,11 +118,11 @@ public static class CoinConverter
       {
          return null;
       }
-      return convert_coin_to_special(random, coin_prefab, play_sfx, spawn_type, -1, destorySelf);
+      return convert_coin_to_special(random, coin_prefab, log_data, spawn_type, -1, destorySelf);
    }
 
    public static Coin convert_coin_to_special(Coin coin_to_convert, GameObject coin_prefab,
-      bool play_sfx, Coin.CoinSpawnType spawn_type, int ftue_index = -1, bool destorySelf = false)
+      bool log_data, Coin.CoinSpawnType spawn_type, int ftue_index = -1, bool destorySelf = false)
    {
       if (coin_to_convert == null)
       {

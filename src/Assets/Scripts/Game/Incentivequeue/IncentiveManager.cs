@@ -67,8 +67,8 @@ public class IncentiveManager : Module<IncentiveManager> {
 	/// </summary>
 	/// <param name="placement">The unique placement type - Used for maintaining frequency caps and cooldowns per placement.</param>
 	/// <param name="premiumItem">The item notified when the video completes or fails.</param>
-	/// <param name="adsType">The ad type passed to the platform.</param>
-	public void show_incentivized (IncentVideoPlacement placement, PremiumItem premiumItem, string adsType)
+	/// <param name="flurryEventName">The ad type passed to the platform.</param>
+	public void show_incentivized (IncentVideoPlacement placement, PremiumItem premiumItem = null, string flurryEventName = null)
 	{
 		currentPremiumItem = premiumItem;
 		
@@ -79,7 +79,7 @@ public class IncentiveManager : Module<IncentiveManager> {
 			on_video_requested_event();
 		}
 		
-		Platform.ShowVideoAdsWithReadyCheck(adsType);
+		Platform.ShowVideoAdsWithReadyCheck(flurryEventName);
 	}
 
 

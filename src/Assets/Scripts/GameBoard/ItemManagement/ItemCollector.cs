@@ -20,6 +20,8 @@ public class ItemCollector
 
 	}
 
+	public static ItemCollector Instance { get { return MSingletonNormal<ItemCollector>.Instance; } }
+
 	private Dictionary<ItemInterface.SystemType, ItemInterface> m_item_interfaces = new Dictionary<ItemInterface.SystemType, ItemInterface>();
 
 	#endregion

@@ -20,6 +20,8 @@ public class ItemHandler
 
 	}
 
+	public static ItemHandler Instance { get { return MSingletonNormal<ItemHandler>.Instance; } }
+
 	#endregion
 
 

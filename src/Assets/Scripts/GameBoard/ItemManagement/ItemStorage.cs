@@ -15,6 +15,9 @@ public class ItemStorage : Module<ItemStorage>
 	// This is just for a safety measure. 
 	private const int MAX_NUM_EXPECTED_ITEM_COUNT = 1000;
 
+	// System id that coins are stored under (ItemCollectable.SystemId of a coin, CoinManager.ITEM_SYSTEM_IDENTIFIER).
+	public const string CoinCollectableName = CoinManager.ITEM_SYSTEM_IDENTIFIER;
+
     #endregion
 
 

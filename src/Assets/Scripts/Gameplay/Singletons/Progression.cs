@@ -150,7 +150,7 @@ public class Progression : Module<Progression> {
         if (upgrade_data == null)
             return 0f;
         var upgradeLevel = 0;
-        if (upgrade_data.cost_type == CostType.sweeptickets)
+        if (upgrade_data.cost_type == UpgradeCostType.sweeptickets)
             upgradeLevel = 0;
         else
             SavedDataManager.playerSave.GetPlayerUpgradeLevel(upgradeType, upgrade_data.Amounts.Length - 1, out upgradeLevel);

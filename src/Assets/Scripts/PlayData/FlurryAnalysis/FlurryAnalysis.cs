@@ -1,4 +1,3 @@
-using Platform = CoinPusher.Platform;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -7,6 +6,8 @@ using System.Collections.Generic;
 /// </summary>
 public class FlurryAnalysis
 {
+    public static FlurryAnalysis Instance { get { return MSingletonNormal<FlurryAnalysis>.Instance; } }
+
     public const string Title_Player = "Player";                        //玩家自身相关 
 
     public const string Name_PlayerLevel = "Player_level";

@@ -182,7 +182,7 @@ public class BadgeManager : Module<BadgeManager>
 
             var piece = theme.get_piece(item_id);
 
-            Timer.Register(1, () => SpawnFX(ret, piece != null ? piece.NumCollected <= 0 : false));
+            AK.Timer.Register(1, () => SpawnFX(ret, piece != null ? piece.NumCollected <= 0 : false));
 
             if (isLocked)
             {

@@ -17,7 +17,7 @@ public class GUIPage : GUIPopup
         }
     }
 
-    protected override void ShowInternal(Action onHide)
+    protected override void ShowInternal(Action onHide = null)
     {
         if (CurrentPage == this) return;
 

@@ -6,7 +6,7 @@ public class BoostDataMapping
     public string modelName;
     public string iconName;
 
-    public BoostDataMapping(string dataID, string modelName, string iconName)
+    public BoostDataMapping(string dataID, string modelName, string iconName = null)
     {
         this.dataID = dataID;
         this.modelName = modelName;

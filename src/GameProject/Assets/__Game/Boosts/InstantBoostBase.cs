@@ -87,7 +87,7 @@ public abstract class InstantBoostBase : BoostBase
         try_start_pending_boost(machine);
     }
 
-    public override void trigger(float factor_multiplier)
+    public override void trigger(float factor_multiplier = 1f)
     {
         var machine = MachineManager.CurrentMachine;
         if (machine == null)

@@ -647,9 +647,9 @@ public class SlotMachinePage : GUIPage
 							5
 						);
 
-						Timer.Register(1.5f, SpinComplete);
+						AK.Timer.Register(1.5f, SpinComplete);
 					} else {
-						Timer.Register(0.5f, ShowCollectButton);
+						AK.Timer.Register(0.5f, ShowCollectButton);
 					}
 
 					shouldPlayWinSlotLight = isLarge;
@@ -674,9 +674,9 @@ public class SlotMachinePage : GUIPage
 							5
 						);
 
-						Timer.Register(1.5f, SpinComplete);
+						AK.Timer.Register(1.5f, SpinComplete);
 					} else {
-						Timer.Register(0.5f, ShowCollectButton);
+						AK.Timer.Register(0.5f, ShowCollectButton);
 					}
 
 					shouldPlayWinSlotLight = isLarge;
@@ -820,9 +820,8 @@ public class SlotMachinePage : GUIPage
 		
 		GUIManager.IncentiveRewardDialog.Show(PlayerResourceType.SlotMachineSpins, 
 		                                      1, 
-		                                      isIncentiveReward:false,
-		                                      onOK: ShowAddSlotSpinFX,
-		                                      showDoubleSpinButton:false);
+		                                      onHide: ShowAddSlotSpinFX,
+		                                      isDoubleReward:false);
 
 		// flurry
 		FlurryAnalysis.Instance.LogADsIncentiveSuccessEvent("Ads_Reward_SlotSuccess");
@@ -1024,18 +1023,18 @@ public class SlotMachinePage : GUIPage
 				case PlayerResourceType.PrimaryCurrency:
 					EffectManager.Instance.ActivateSlotCoinsThrowEffect(CurrencyWonType.Coin, coinsFlyFXPos.x);
 					string primaryStr = (currentWinResult.reward_value >= 0 ? "+" : "-") + currentWinResult.reward_value.ToString();
-					Timer.Register(2, ()=> FlyoffManager.Instance.ShowText(widgetPrimary, primaryStr, 5));
+					AK.Timer.Register(2, ()=> FlyoffManager.Instance.ShowText(widgetPrimary, primaryStr, 5));
 
 					break;
 				case PlayerResourceType.PremiumCurrency:
 					EffectManager.Instance.ActivateSlotCoinsThrowEffect(CurrencyWonType.Cash, cashFlyFXPos.x);
 					string cashStr = (currentWinResult.reward_value >= 0 ? "+" : "-") + currentWinResult.reward_value.ToString();
-					Timer.Register(2, ()=> FlyoffManager.Instance.ShowText(widgetPremium, cashStr, 5));
+					AK.Timer.Register(2, ()=> FlyoffManager.Instance.ShowText(widgetPremium, cashStr, 5));
 					break;
 			}
 
 			HideCollectButton();
-			Timer.Register(2.5f, SpinComplete);
+			AK.Timer.Register(2.5f, SpinComplete);
 		}
 	}
 

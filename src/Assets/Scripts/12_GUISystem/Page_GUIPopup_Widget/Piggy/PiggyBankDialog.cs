@@ -297,9 +297,9 @@ public class PiggyBankDialog : GUIPopup
 
 		if (targetWidget != null) {
 			flyOffDelay = MSingletonMonoBehaviour<FlyoffManager>.Instance.ShowResourceFlyOffs (reward.Key, flyOffAmoumt, 
-				targetWidget, startCallDelay: 0, startPosition: startLocation, animated: isFlyOffAnimeted, 
-				isPremiumCurrency: reward.Key == PlayerResourceType.PremiumCurrency, 
-				useHeavyVersion: useheavyVersion);
+				targetWidget, delay: 0, start: startLocation, show_text: isFlyOffAnimeted, 
+				is_premium_currency: reward.Key == PlayerResourceType.PremiumCurrency, 
+				justLinear: useheavyVersion);
 		}
 
 		if (reward.Key == PlayerResourceType.CoinShowerCount) {

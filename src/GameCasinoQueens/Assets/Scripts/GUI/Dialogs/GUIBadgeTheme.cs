@@ -1,5 +1,5 @@
 using UnityEngine;
-using Debug = Debuger;
+using Debug = SGF.Debuger;
 
 public class GUIBadgeTheme : MonoBehaviour
 {

@@ -68,7 +68,7 @@ public class BonusTestCoinWallVideo : BonusTest
 				() => 
 				{
 					CoinWall.WallState status = MachineManager.CurrentMachine.get_coin_wall_status();
-					return status != CoinWall.WallState.Idle && status != CoinWall.WallState.FullyRisen? (bool?)null : false;
+					return status != CoinWall.WallState.Rising && status != CoinWall.WallState.FullyRisen? (bool?)null : false;
 				}	
 			)
 		};

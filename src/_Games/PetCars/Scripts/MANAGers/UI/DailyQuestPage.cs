@@ -196,7 +196,7 @@ public class DailyQuestPage : GUIPage
 		}
 		if( fm_widget != null )
 		{
-			fm_delay = flyoffManager.ShowResourceFlyOffs( reward.Key, splitAmount, fm_widget, 0f, fm_start_position_tf, use_large_TextFlyoff, is_currency_reward: reward.Key == PlayerResourceType.PremiumCurrency, force_icon_sprite: force_icon_sprite );
+			fm_delay = flyoffManager.ShowResourceFlyOffs( reward.Key, splitAmount, fm_widget, 0f, fm_start_position_tf, use_large_TextFlyoff, is_premium_currency: reward.Key == PlayerResourceType.PremiumCurrency, justLinear: force_icon_sprite );
 		}
 		
 		if( reward.Key == PlayerResourceType.CoinShowerCount  )

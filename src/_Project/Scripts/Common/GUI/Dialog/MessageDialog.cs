@@ -28,7 +28,7 @@ public class MessageDialog : GUIPopup
 	#endregion
 
 	#region public
-	public void Show(string title, string description, Action onHide, Action onAffirmativeButtonClickEvent = null, bool showNegativeButton = false, Action onNegativeButtonClickEvent = null)
+	public void Show(string title, string description, Action onHide = null, Action onAffirmativeButtonClickEvent = null, bool showNegativeButton = false, Action onNegativeButtonClickEvent = null)
 	{
 		window.DOComplete(true);
 		negativeButton.gameObject.SetActive(showNegativeButton);

@@ -33,7 +33,7 @@ public class GUITimedBoostItem : MonoBehaviour
     private UIFlowLightCtl flowLight;
 
     private TimedBoostBase currentTimedBoost;
-    private Timer timer;
+    private AK.Timer timer;
 
     public void Initialize(TimedBoostBase timedBoost)
     {
@@ -115,7 +115,7 @@ public class GUITimedBoostItem : MonoBehaviour
         {
             timer.Cancel();
         }
-        timer = Timer.Register( 0.5f, () => { flowLight.StopFlow(); } );
+        timer = AK.Timer.Register( 0.5f, () => { flowLight.StopFlow(); } );
         FlurryAnalysis.Instance.LogExtendBoost(currentTimedBoost.DataID);
     }
 

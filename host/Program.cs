@@ -1,0 +1,136 @@
+// The host: plays Unity's part for the game's scripts. It holds the build's scene list (Scenes.cs), starts the engine
+// stand-in on scene "Loading", runs the frames and reads typed commands, one a line, from standard input.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+public static class Program
+{
+	public static void Main(string[] args)
+	{
+		Console.OutputEncoding = Encoding.UTF8;
+		Scenes.Register();
+		EngineHost.LoadScene("Loading");
+		StartUp();
+		string line;
+		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
+				continue;
+			Console.WriteLine("> " + line);
+			try
+			{
+				Run(line);
+			}
+			catch (Exception ex)
+			{
+				Console.WriteLine("[host] " + ex.Message);
+			}
+		}
+		if (!EngineHost.QuitRequested)
+			EngineHost.Quit();
+	}
+
+	// Frames until the Main scene is loaded and its start-up has run (the loading bar, the welcome back).
+	static void StartUp()
+	{
+		for (int i = 0; i < 3000 && EngineHost.CurrentScene != "Main"; i++)
+			EngineHost.Step();
+		EngineHost.Run(3f);
+		Console.WriteLine("[host] scene " + EngineHost.CurrentScene + " ready");
+	}
+
+	static void Run(string line)
+	{
+		string[] words = line.Split(new[] { ' ' }, 2);
+		string rest = words.Length > 1 ? words[1].Trim() : "";
+		switch (words[0])
+		{
+			case "click":
+				Click(rest);
+				break;
+			case "key":
+				EngineHost.QueueKeyDown((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+				EngineHost.Step();
+				break;
+			case "tap":
+				EngineHost.QueueTap(Find(rest));
+				EngineHost.Step();
+				EngineHost.Step();
+				break;
+			case "trigger":
+				{
+					int cut = rest.LastIndexOf(' ');
+					EngineHost.Trigger(Find(rest.Substring(0, cut)), Find(rest.Substring(cut + 1)));
+					EngineHost.Step();
+					break;
+				}
+			case "wait":
+				EngineHost.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+				break;
+			case "show":
+				Show();
+				break;
+			case "quit":
+				EngineHost.Quit();
+				break;
+			default:
+				Console.WriteLine("[host] unknown command: " + words[0]);
+				break;
+		}
+	}
+
+	static GameObject Find(string path)
+	{
+		GameObject go = EngineHost.FindPath(path);
+		if (go == null)
+			throw new ArgumentException("no object " + path);
+		return go;
+	}
+
+	// As NGUI's UICamera does for a finger on a widget: the "OnClick" message to the object's behaviours
+	// (UIButton runs its onClick delegates, UIEventListener its onClick).
+	static void Click(string path)
+	{
+		GameObject go = Find(path);
+		if (!go.activeInHierarchy)
+		{
+			Console.WriteLine("[host] " + path + " is not shown");
+			return;
+		}
+		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		EngineHost.Step();
+	}
+
+	// The screen stand-in: the open page and popups (GUIManager's, and the Doodle windows) and the text of their active labels.
+	static void Show()
+	{
+		Console.WriteLine("[screen] page: " + (GUIPage.CurrentPage != null ? GUIPage.CurrentPage.name : "none"));
+		var shown = new List<MonoBehaviour>();
+		if (GUIPage.CurrentPage != null)
+			shown.Add(GUIPage.CurrentPage);
+		shown.AddRange(GUIPopup.PopupStack.Reverse().Where(p => p != null));
+		shown.AddRange(UnityEngine.Object.FindObjectsOfType<Doodle.UIWindowBase>());
+		foreach (MonoBehaviour window in shown.Distinct())
+		{
+			Console.WriteLine("[screen] " + (window is GUIPage ? "page " : "popup ") + window.name);
+			foreach (UILabel label in window.GetComponentsInChildren<UILabel>())
+			{
+				if (!string.IsNullOrEmpty(label.text))
+					Console.WriteLine("[screen]   " + PathOf(label.transform, window.transform) + ": " + label.text.Replace("\n", " | "));
+			}
+		}
+	}
+
+	static string PathOf(Transform t, Transform top)
+	{
+		string path = t.name;
+		for (Transform p = t.parent; p != null && t != top && p != top; p = p.parent)
+			path = p.name + "/" + path;
+		return path;
+	}
+}

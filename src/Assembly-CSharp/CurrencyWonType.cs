@@ -1,0 +1,5 @@
+public enum CurrencyWonType
+{
+	Coin,
+	Cash,
+}

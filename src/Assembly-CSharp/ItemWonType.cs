@@ -1,0 +1,8 @@
+public enum ItemWonType
+{
+	DropGiant,
+	RaiseWall,
+	CoinShower,
+	SlotSpins,
+	Jackport,
+}

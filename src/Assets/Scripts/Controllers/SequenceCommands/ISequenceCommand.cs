@@ -1,0 +1,5 @@
+public interface ISequenceCommand
+{
+    bool IsDone { get; }
+    void Excute();
+}

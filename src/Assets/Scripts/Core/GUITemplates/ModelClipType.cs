@@ -1,0 +1,6 @@
+public enum ModelClipType
+{
+    DialyQuestPage,
+    BadgeCollectionPage,
+    BadgeThemeDialog,
+}

@@ -1,0 +1,6 @@
+using System.Collections;
+
+public interface IItemBurstEffect
+{
+    IEnumerator burst_spawn_coroutine();
+}

@@ -1,0 +1,7 @@
+public static class GameSaveKeys
+{
+	public enum Ids
+	{
+		Undefined,
+	}
+}

@@ -1,0 +1,6 @@
+public enum PrizeQuestState
+{
+    InProgress,
+    Delivering,
+    Complete,
+}

@@ -1,0 +1,5 @@
+public enum PrizeQuestType
+{
+    NotOwned,
+    Owned,
+}

@@ -1,0 +1,9 @@
+// Saved as a number in LevelUpRewardInfo (protobuf): keep the order.
+public enum ChestRewardType
+{
+    Coin,
+    Prize,
+    PlayerResource,
+    Badge,
+    Key,
+}

@@ -1,0 +1,9 @@
+public enum ChestState
+{
+    NormalClose,
+    NormalOpen,
+    ClipClose,
+    ClipOpen,
+    ClaimedOpen,
+    Open,
+}

@@ -1,0 +1,6 @@
+public interface ISortable
+{
+    string DisplayName { get; }
+    string UniqueID { get; }
+    int SortWeight { get; }
+}

@@ -1,0 +1,5 @@
+public enum GUIMode
+{
+	Invalid,
+	Main,
+}

@@ -1,0 +1,8 @@
+public enum CompareType
+{
+	Equal,
+	GreaterThan,
+	GreaterThanOrEqual,
+	LessThan,
+	LessThanOrEqual,
+}

@@ -1,0 +1,7 @@
+public enum BoostRarity
+{
+    Invalid,
+    Common,
+    Rare,
+    Epic,
+}

@@ -1,0 +1,6 @@
+public enum OfferPackType
+{
+	None,
+	SkillPack,
+	WelcomePack,
+}

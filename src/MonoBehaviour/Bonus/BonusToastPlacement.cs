@@ -1,0 +1,6 @@
+// Side of the main page where a slide-in bonus button appears.
+public enum BonusToastPlacement
+{
+    Left,
+    Right,
+}

@@ -1,0 +1,11 @@
+public enum PlatformHardware
+{
+	Android,
+	iPad,
+	iPhone,
+	iPadRetina,
+	iPhoneRetina,
+	Standalone,
+	FlashPlayer,
+	NaCl,
+}

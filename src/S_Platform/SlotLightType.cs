@@ -1,0 +1,6 @@
+public enum SlotLightType
+{
+    Normal,
+    Spining,
+    Win,
+}

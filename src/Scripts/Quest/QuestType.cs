@@ -1,0 +1,22 @@
+public enum QuestType
+{
+    LogInGame,
+    CollectCoins,
+    DropCoins,
+    CollectPrizes,
+    CollectMysteryBoxes,
+    ShakeAtFullPower,
+    WatchVideos,
+    UseBoosts,
+    UseCoinWallBoosts,
+    UseCoinShowerBoosts,
+    UseGiantCoinBoosts,
+    LevelUp,
+    GetCoinAttack,
+    SpinSlot,
+    CollectRarePrize,
+    UseCash,
+    GameDuration,
+    UpgradeBoosts,
+    Shake,
+}

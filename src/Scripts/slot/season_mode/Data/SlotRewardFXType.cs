@@ -1,0 +1,8 @@
+public enum SlotRewardFXType
+{
+    SmallAmountCoin,
+    MediumAmountCoin,
+    LargeAmountCoin,
+    SmallAmountCash,
+    LargeAmountCash,
+}
