@@ -89,7 +89,7 @@ public static partial class Scenes
 
 	static Coin CoinPrefab(string id, string group, string item, string type)
 	{
-		GameObject prefab = EngineHost.CreatePrefab("Coin" + id, typeof(Rigidbody), typeof(BoxCollider), typeof(Coin));
+		GameObject prefab = EngineHost.CreatePrefab("Coin" + id, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshCollider), typeof(Coin));
 		prefab.layer = ItemLayer;
 		Coin coin = prefab.GetComponent<Coin>();
 		Set(coin, "m_data_id", id);
@@ -97,7 +97,15 @@ public static partial class Scenes
 		Set(coin, "m_group_id", group);
 		Set(coin, "m_item_id", item);
 		Set(coin, "m_type", type);
+		Rewards(prefab);
 		return coin;
+	}
+
+	// What an item pays: on collection its reward, into the gutter its shake points.
+	static void Rewards(GameObject item)
+	{
+		Set(item.AddComponent<ActiveItemReward>(), "m_trigger_type", Active.TriggerType.OnCollection);
+		Set(item.AddComponent<ActiveItemReward>(), "m_trigger_type", Active.TriggerType.OnGutter);
 	}
 
 	static ItemCollectableSaveData LayoutCoin(Vector3 position)

@@ -91,6 +91,7 @@ public static partial class Scenes
 		Set(badgeTheme, "badgeThemeBoardTemplate", SceneChild<GUIBadgeThemeBoard>(badgeTheme, "badgeThemeBoard"));
 		Items<Transform>(badgeTheme, "indicators", 3);
 		Set(badgeTheme, "clipsShaders", new[] { new Shader(), new Shader() });
+		Set(UnityEngine.Object.FindObjectOfType<DetectorGutter>(), "m_on_gutter_particle_prefab", EngineHost.CreatePrefab("GutterParticle", typeof(ParticleSystem)));
 		SetUpMachine();
 	}
 

@@ -266,7 +266,8 @@ namespace UnityEngine
 
         // The stand-in's prefab text format: each line "ComponentType, ComponentType" (root) or
         // "child/path: ComponentType, ..." (a child); '#' starts a comment line. A line
-        // "[child/path:] ComponentType.field = value" sets a serialized value ("GameObject.layer = 9" the layer).
+        // "[child/path:] ComponentType.field = value" sets a serialized value ("GameObject.layer = 9" the layer;
+        // "ComponentType[1].field" the second component of that type).
         static GameObject BuildPrefab(string name, string[] lines)
         {
             GameObject root = Engine.NewAsset(name);
@@ -295,13 +296,16 @@ namespace UnityEngine
                     }
                     types = line.Substring(colon + 1);
                 }
+                var listed = new Dictionary<Type, int>();
                 foreach (string typeName in types.Split(','))
                 {
                     string tn = typeName.Trim();
                     if (tn.Length == 0) continue;
                     Type t = FindType(tn);
-                    if (t == null) Debug.LogError("Prefab " + name + ": unknown component type " + tn);
-                    else if (target.GetComponent(t) == null || t == typeof(Transform)) target.AddComponent(t);
+                    if (t == null) { Debug.LogError("Prefab " + name + ": unknown component type " + tn); continue; }
+                    // A type named twice is added twice; one already there (a RequireComponent) counts.
+                    listed[t] = listed.TryGetValue(t, out int n) ? n + 1 : 1;
+                    if (target.GetComponents(t).Length < listed[t] && t != typeof(Transform)) target.AddComponent(t);
                 }
             }
             foreach (string line in values)
@@ -320,8 +324,11 @@ namespace UnityEngine
                 int dot = member.LastIndexOf('.');
                 string typeName = member.Substring(0, dot), fieldName = member.Substring(dot + 1);
                 if (typeName == "GameObject" && fieldName == "layer") { target.layer = int.Parse(value); continue; }
+                int index = 0, bracket = typeName.IndexOf('[');
+                if (bracket >= 0) { index = int.Parse(typeName.Substring(bracket + 1).TrimEnd(']')); typeName = typeName.Substring(0, bracket); }
                 Type t = FindType(typeName);
-                Component c = t == null ? null : target.GetComponent(t);
+                Component[] all = t == null ? new Component[0] : target.GetComponents(t);
+                Component c = index < all.Length ? all[index] : null;
                 System.Reflection.FieldInfo field = null;
                 for (Type ft = t; field == null && ft != null; ft = ft.BaseType)
                     field = ft.GetField(fieldName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);

@@ -254,7 +254,8 @@ namespace UnityEngine
 
         static void Contact(GameObject obj, GameObject detector, string message)
         {
-            Collider objCollider = obj.GetComponent<Collider>();
+            // The collider that touches is an enabled one, as in Unity's physics.
+            Collider objCollider = Array.Find(obj.GetComponents<Collider>(), c => c.enabled) ?? obj.GetComponent<Collider>();
             if (objCollider == null) objCollider = obj.AddComponent<BoxCollider>();
             Collider detectorCollider = detector.GetComponent<Collider>();
             if (detectorCollider == null)
