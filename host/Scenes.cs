@@ -93,7 +93,27 @@ public static partial class Scenes
 		Set(badgeTheme, "clipsShaders", new[] { new Shader(), new Shader() });
 		Set(UnityEngine.Object.FindObjectOfType<DetectorGutter>(), "m_on_gutter_particle_prefab", EngineHost.CreatePrefab("GutterParticle", typeof(ParticleSystem)));
 		SetUpMachine();
+		SetUpBoard(gui);
+		SetUpProgress(gui);
+		SetUpSkills(gui);
+		SetUpPrizes(gui);
+		SetUpBadgesAndQuests(gui);
+		SetUpShop(gui);
+		SetUpOffers(gui);
+		SetUpSlotsAndOptions(gui);
+		SetUpTools(gui);
 	}
+
+	// What each area of the game adds to the scene (Scenes.<Area>.cs).
+	static partial void SetUpBoard(GameObject gui);
+	static partial void SetUpProgress(GameObject gui);
+	static partial void SetUpSkills(GameObject gui);
+	static partial void SetUpPrizes(GameObject gui);
+	static partial void SetUpBadgesAndQuests(GameObject gui);
+	static partial void SetUpShop(GameObject gui);
+	static partial void SetUpOffers(GameObject gui);
+	static partial void SetUpSlotsAndOptions(GameObject gui);
+	static partial void SetUpTools(GameObject gui);
 
 	static PlayerResourceType WidgetResource(string name)
 	{
