@@ -84,10 +84,10 @@ public static class Program
 		}
 	}
 
-	// The object at that path, or by its name alone: the first active one of that name (the oldest coin of a kind).
+	// The object at that path, or the first active one whose path ends so (the oldest coin of a kind, the first day).
 	static GameObject Find(string path)
 	{
-		GameObject go = EngineHost.FindPath(path) ?? EngineHost.AllSceneObjects().FirstOrDefault(o => o.name == path && o.activeInHierarchy);
+		GameObject go = EngineHost.FindPath(path) ?? EngineHost.AllSceneObjects().FirstOrDefault(o => o.activeInHierarchy && ("/" + PathOf(o.transform, null)).EndsWith("/" + path));
 		if (go == null)
 			throw new ArgumentException("no object " + path);
 		return go;
@@ -97,6 +97,8 @@ public static class Program
 	// (UIButton runs its onClick delegates, UIEventListener its onClick).
 	static void Click(string path)
 	{
+		if (EngineHost.FindPath(path) == null && ClickDebugger(path))
+			return;
 		GameObject go = Find(path);
 		if (!go.activeInHierarchy)
 		{
@@ -105,6 +107,34 @@ public static class Program
 		}
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		EngineHost.Step();
+	}
+
+	// The debugger's windows (DebuggerComponent, drawn with IMGUI): "click Debugger/<window path>" opens a window and
+	// prints its items; "click Debugger/<window path>/<row>" presses the button of that row.
+	static bool ClickDebugger(string path)
+	{
+		DebuggerComponent debugger = UnityEngine.Object.FindObjectOfType<DebuggerComponent>();
+		if (debugger == null || !path.StartsWith(debugger.name + "/"))
+			return false;
+		string window = path.Substring(debugger.name.Length + 1);
+		if (debugger.GetDebuggerWindow(window) == null)
+		{
+			int cut = window.LastIndexOf('/');
+			GUILayout.PressNext(window.Substring(cut + 1));
+			window = window.Substring(0, cut);
+		}
+		if (!debugger.DrawDebuggerWindow(window))
+			throw new ArgumentException("no debugger window " + window);
+		if (GUILayout.PressPending)
+		{
+			GUILayout.PressNext(null);
+			throw new ArgumentException("no row " + path);
+		}
+		if (debugger.GetDebuggerWindow(window) is DebuggerComponent.ScrollableDebuggerWindowBase drawn)
+			foreach (string item in drawn.DrawnItems)
+				Console.WriteLine("[debugger] " + item);
+		EngineHost.Step();
+		return true;
 	}
 
 	// The screen stand-in: the open page and popups (GUIManager's, and the Doodle windows) and the text of their active labels.

@@ -248,13 +248,29 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) { return scrollPosition; }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+        // No screen here: a press is queued by the host for a row (the last non-empty label drawn before the button)
+        // or a button text, and the next such button drawn answers true once. The stand-in's own API.
+        static string s_PendingPress;
+        static string s_LastLabel;
+
+        public static void PressNext(string rowOrButton) { s_PendingPress = rowOrButton; }
+
+        public static bool PressPending { get { return s_PendingPress != null; } }
+
+        static bool Pressed(string text)
+        {
+            if (s_PendingPress == null || (s_PendingPress != s_LastLabel && s_PendingPress != text)) return false;
+            s_PendingPress = null;
+            return true;
+        }
+
+        public static void Label(string text, params GUILayoutOption[] options) { if (!string.IsNullOrEmpty(text)) s_LastLabel = text; }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { Label(text, options); }
         public static void Label(Texture image, params GUILayoutOption[] options) { }
         public static void Label(GUIContent content, params GUILayoutOption[] options) { }
         public static void Box(string text, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
+        public static bool Button(string text, params GUILayoutOption[] options) { return Pressed(text); }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Pressed(text); }
         public static bool Button(Texture image, params GUILayoutOption[] options) { return false; }
         public static bool Button(GUIContent content, params GUILayoutOption[] options) { return false; }
         public static bool RepeatButton(string text, params GUILayoutOption[] options) { return false; }
