@@ -1,0 +1,51 @@
+// Scene "Main", the shop's part: the coin and cash icons that fly from a shop reward to the counters (CollectResourcesManager's
+// configs, when no other part of the scene has given them); the piggy bank dialog's reward row; the offer packs that
+// OfferPackManager holds (the skill pack for cash, the welcome pack for real money) with their rewards; the offer dialog's
+// purchase button (a sprite that scales when pressed).
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scenes
+{
+	static partial void SetUpShop(GameObject gui)
+	{
+		CollectResourcesManager collect = Object.FindObjectOfType<CollectResourcesManager>();
+		foreach (string field in new[] { "coinConfig", "cashConfig" })
+		{
+			var config = (CollectConfig)typeof(CollectResourcesManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(collect);
+			if (config.Prefab == null)
+			{
+				config.Prefab = EngineHost.CreatePrefab(field.Replace("Config", "Icon"));
+				Child(config.Prefab, "icon");
+			}
+		}
+
+		Items<RewardItem>(gui.GetComponentInChildren<PiggyBankDialog>(true), "rewardItems", 3);
+
+		OfferPackManager offers = Object.FindObjectOfType<OfferPackManager>();
+		NormalPack skillPack = offers.GetComponentInChildren<NormalPack>(true);
+		OfferPack(skillPack, OfferPackType.SkillPack, (PlayerResourceType.DropGiantCount, 3), (PlayerResourceType.RaiseWallCount, 3), (PlayerResourceType.CoinShowerCount, 3));
+		Set(skillPack, "price", 30);
+		RechargePack welcomePack = offers.GetComponentInChildren<RechargePack>(true);
+		OfferPack(welcomePack, OfferPackType.WelcomePack, (PlayerResourceType.PrimaryCurrency, 500), (PlayerResourceType.PremiumCurrency, 100));
+		Set(welcomePack, "purchaseID", "welcomepack_999");
+		Set(offers, "packs", new OfferPack[] { skillPack, welcomePack });
+		OfferPackDialog offerDialog = gui.GetComponentInChildren<OfferPackDialog>(true);
+		GameObject purchase = offerDialog.transform.Find("button_Purchase").gameObject;
+		purchase.AddComponent<UISprite>();
+		purchase.AddComponent<UIButtonScale>();
+		foreach (GUIOfferPackTemplate template in offerDialog.GetComponentsInChildren<GUIOfferPackTemplate>(true))
+			Set(template, "duration", 24 * 3600);
+	}
+
+	static void OfferPack(OfferPack pack, OfferPackType type, params (PlayerResourceType type, int amount)[] rewards)
+	{
+		Set(pack, "offerPackType", type);
+		Set(pack, "resetTime", 24);
+		var list = new List<OfferPack.OfferPackReward>();
+		foreach (var reward in rewards)
+			list.Add(new OfferPack.OfferPackReward { rewardType = reward.type, amount = reward.amount });
+		Set(pack, "rewards", list);
+	}
+}
