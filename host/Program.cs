@@ -87,7 +87,9 @@ public static class Program
 	// The object at that path, or by its name alone: the first active one of that name (the oldest coin of a kind).
 	static GameObject Find(string path)
 	{
-		GameObject go = EngineHost.FindPath(path) ?? EngineHost.AllSceneObjects().FirstOrDefault(o => o.name == path && o.activeInHierarchy);
+		GameObject go = EngineHost.FindPath(path);
+		if (go == null || !go.activeInHierarchy)
+			go = EngineHost.AllSceneObjects().FirstOrDefault(o => o.name == path && o.activeInHierarchy) ?? go;
 		if (go == null)
 			throw new ArgumentException("no object " + path);
 		return go;

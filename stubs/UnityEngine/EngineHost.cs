@@ -254,6 +254,8 @@ namespace UnityEngine
 
         static void Contact(GameObject obj, GameObject detector, string message)
         {
+            // An inactive object is not in the physics scene: it touches nothing.
+            if (!obj.activeInHierarchy || !detector.activeInHierarchy) return;
             // The collider that touches is an enabled one, as in Unity's physics.
             Collider objCollider = Array.Find(obj.GetComponents<Collider>(), c => c.enabled) ?? obj.GetComponent<Collider>();
             if (objCollider == null) objCollider = obj.AddComponent<BoxCollider>();
