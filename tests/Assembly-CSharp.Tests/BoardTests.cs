@@ -1,3 +1,4 @@
+using SGF;
 using Xunit;
 
 public class BoardTests
@@ -12,5 +13,83 @@ public class BoardTests
 		Assert.True(dropped > 0, output);
 		Assert.Contains("widgetPrimary/m_label: 45", output.Substring(dropped));
 		Assert.Contains("label_CoinIncrement: +1", output);
+	}
+
+	// J2: with every coin spent a tap drops nothing and opens the not-enough-coin dialog; its shop button opens the
+	// shop, its video button pays the video reward.
+	[Fact]
+	public void Out_of_coins_opens_the_dialog_whose_shop_and_video_buttons_work()
+	{
+		using var game = new Game();
+		var commands = Enumerable.Repeat("tap CoinDropButton", 45).Concat(new[]
+		{
+			"wait 2", "tap CoinDropButton", "wait 2", "show",
+			"click TutorialManager/button_Screen", "click GUIManager/notEnoughCoinDialog/button_Shop", "wait 1", "show",
+			"click GUIManager/shopDialog/backButton", "wait 1",
+			"click GUIManager/notEnoughCoinDialog/button_FreeCoinVideo", "wait 3",
+			"click GUIManager/incentiveRewardDialog/button_Collect", "wait 3", "show", "quit",
+		});
+		string[] shows = game.Run(commands.ToArray()).Split("> show");
+
+		Assert.Contains("widgetPrimary/m_label: 0", shows[1]);
+		Assert.Contains("[screen] popup notEnoughCoinDialog", shows[1]);
+		Assert.Contains("label_FreeCoinVideoAmount: 20", shows[1]);
+		Assert.Contains("[screen] popup shopDialog", shows[2]);
+		Assert.Contains("Ads_Reward_NoCoinSuccess", shows[2]);
+		Assert.Contains("widgetPrimary/m_label: 20", shows[3]);
+		Assert.DoesNotContain("[screen] popup", shows[3]);
+		Assert.DoesNotContain("Exception", string.Join("", shows));
+	}
+
+	// J3: coins collected together pay coins and XP, show "+N" and fill the special-coin meter, which spawns special
+	// coins on the board; a coin in the gutter pays nothing; the board is saved on quit and back after a restart.
+	[Fact]
+	public void Collected_coins_pay_and_fill_the_meter_and_the_board_survives_a_restart()
+	{
+		using var game = new Game();
+		var commands = Enumerable.Repeat("tap CoinDropButton", 8).Append("wait 1")
+			.Concat(Enumerable.Repeat("trigger Coin1005(Clone) DetectorCollection", 5)).Append("wait 1.5").Append("show")
+			.Concat(Enumerable.Repeat("trigger Coin1005(Clone) DetectorCollection", 2)).Append("wait 1.5")
+			.Append("trigger Coin1005(Clone) DetectorGutter").Append("wait 1").Append("show").Append("quit");
+		string[] shows = game.Run(commands.ToArray()).Split("> show");
+
+		Assert.Contains("widgetPrimary/m_label: 42", shows[1]);
+		Assert.Contains("label_CoinIncrement: +5", shows[1]);
+		Assert.Contains("levelProgressBar/label_XP: 50%", shows[1]);
+		Assert.Contains("SpawnSpecialCoin", shows[0]);
+		Assert.Contains("widgetPrimary/m_label: 44", shows[2]);
+		Assert.Contains("label_CoinIncrement: +7", shows[2]);
+
+		// The 6 coins of the start layout + 8 dropped + 2 specials - 7 collected - 1 lost; the meter holds the points
+		// of the last 2 coins.
+		Assert.Equal(8, Board(game).int_save_data["ItemStorage.NumCollectables.RedBrick"]);
+		Assert.Contains(Board(game).string_save_data, pair => pair.Key.EndsWith(".GroupID") && pair.Value != "Basic");
+		Assert.Equal(23, Board(game).bonusCounter);
+
+		string second = game.Run("wait 1", "click GUIManager/welcomeBakcDialog/backButton", "wait 1",
+			"trigger Coin1005(Clone) DetectorCollection", "trigger Coin1005(Clone) DetectorCollection", "wait 1.5", "show", "quit");
+		// The meter, back at 23, fills with 2 more coins and spawns a special coin: 8 - 2 + 1 on the board.
+		Assert.Contains("widgetPrimary/m_label: 46", second);
+		Assert.Contains("SpawnSpecialCoin", second);
+		Assert.Equal(7, Board(game).int_save_data["ItemStorage.NumCollectables.RedBrick"]);
+	}
+
+	static SavedDataManager.PlayerSave Board(Game game)
+	{
+		return PBSerializer.NDeserialize<SavedDataManager.PlayerSave>(File.ReadAllBytes(Path.Combine(game.DataPath, "PlayerSave.data")));
+	}
+
+	// J25: the shop's free coins fly to the coin counters, which count up to the new amount.
+	[Fact]
+	public void Free_coins_fly_to_the_counters_which_count_up()
+	{
+		using var game = new Game();
+		string[] shows = game.Run("click GUIManager/mainPage/button_Shop", "wait 1", "click GUIManager/shopDialog/button_FreeCoin", "show",
+			"wait 3", "show", "quit").Split("> show");
+
+		Assert.DoesNotContain("m_label: 95", shows[1]);
+		Assert.Contains("[screen] popup shopDialog", shows[2]);
+		Assert.Equal(2, shows[2].Split("widgetPrimary/m_label: 95").Length - 1);
+		Assert.DoesNotContain("Exception", string.Join("", shows));
 	}
 }
