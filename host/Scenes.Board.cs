@@ -1,6 +1,6 @@
 // Scene "Main": what the board's jobs need beyond the filling of references: the lights of the machine's special-coin
-// meter, the icons that fly to the counters (CollectResourcesManager), the reward slots of the dialogs on the
-// out-of-coins path.
+// meter, the icons that fly to the counters (CollectResourcesManager), the video reward slots and the tutorial
+// settings on the out-of-coins and coin-attack paths.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
