@@ -87,7 +87,9 @@ public static class Program
 	// The object at that path, or the first active one whose path ends so (the oldest coin of a kind, the first day).
 	static GameObject Find(string path)
 	{
-		GameObject go = EngineHost.FindPath(path) ?? EngineHost.AllSceneObjects().FirstOrDefault(o => o.activeInHierarchy && ("/" + PathOf(o.transform, null)).EndsWith("/" + path));
+		GameObject go = EngineHost.FindPath(path);
+		if (go == null || !go.activeInHierarchy)
+			go = EngineHost.AllSceneObjects().FirstOrDefault(o => o.activeInHierarchy && ("/" + PathOf(o.transform, null)).EndsWith("/" + path)) ?? go;
 		if (go == null)
 			throw new ArgumentException("no object " + path);
 		return go;

@@ -603,9 +603,11 @@ public static class GameHelperCD
         script.StartCoroutine(wait_routine(action, delay, end_of_frame));
     }
 
+	// The delay runs in real time: tutorials call it while the game is paused (timeScale 0).
 	public static Coroutine ExecuteAfterDelay_Extend(this MonoBehaviour script, float delay, Action action)
 	{
-		return script.StartCoroutine(wait_routine(action, delay, false));
+		float end_time = Time.realtimeSinceStartup + delay;
+		return script.StartCoroutine(wait_until_routine(action, () => Time.realtimeSinceStartup >= end_time));
 	}
 
 	public static Coroutine ExecuteAfterFrames_Extend(this MonoBehaviour script, int frame_count, Action action)
