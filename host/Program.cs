@@ -116,9 +116,10 @@ public static class Program
 			shown.Add(GUIPage.CurrentPage);
 		shown.AddRange(GUIPopup.PopupStack.Reverse().Where(p => p != null));
 		shown.AddRange(UnityEngine.Object.FindObjectsOfType<Doodle.UIWindowBase>());
+		shown.AddRange(TutorialManager.Instance.GetComponentsInChildren<TutorialPrompt>());
 		foreach (MonoBehaviour window in shown.Distinct())
 		{
-			Console.WriteLine("[screen] " + (window is GUIPage ? "page " : "popup ") + window.name);
+			Console.WriteLine("[screen] " + (window is GUIPage ? "page " : window is TutorialPrompt ? "tutorial " : "popup ") + window.name);
 			foreach (UILabel label in window.GetComponentsInChildren<UILabel>())
 			{
 				if (!string.IsNullOrEmpty(label.text))

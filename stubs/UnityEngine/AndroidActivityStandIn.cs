@@ -15,7 +15,8 @@ namespace UnityEngine
 
         internal static readonly AndroidActivityStandIn Current = new AndroidActivityStandIn();
 
-        bool m_NotificationOn = true;
+        // The activity keeps the notification setting in the app's storage (here beside the PlayerPrefs), across restarts.
+        const string NotificationKey = "[Android] NotificationOn";
         bool m_AdsFree;
 
         AndroidActivityStandIn() : base("com.unity3d.player.UnityPlayerActivity") { }
@@ -64,9 +65,9 @@ namespace UnityEngine
                 case "getAPILevel":
                     return 30;
                 case "isNotificationOn":
-                    return m_NotificationOn;
+                    return PlayerPrefs.GetInt(NotificationKey, 1) == 1;
                 case "setNotificationStatus":
-                    m_NotificationOn = args != null && args.Length > 0 && args[0] is bool && (bool)args[0];
+                    PlayerPrefs.SetInt(NotificationKey, args != null && args.Length > 0 && args[0] is bool && (bool)args[0] ? 1 : 0);
                     break;
             }
             Debug.Log("[Android] " + methodName + "(" + FormatArgs(args) + ")");

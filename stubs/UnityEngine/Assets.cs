@@ -625,7 +625,27 @@ namespace UnityEngine
         public float frameRate { get; set; } = 60f;
         public WrapMode wrapMode { get; set; }
         public bool legacy { get; set; }
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
         public void SampleAnimation(GameObject go, float time) { }
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            List<AnimationEvent> list = new List<AnimationEvent>(events);
+            list.Add(evt);
+            events = list.ToArray();
+        }
+    }
+
+    // A call at a time of a clip: the Animator playing the clip sends functionName to its GameObject.
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+        public string stringParameter { get; set; }
+        public float floatParameter { get; set; }
+        public int intParameter { get; set; }
+        public Object objectReferenceParameter { get; set; }
+        public SendMessageOptions messageOptions { get; set; }
     }
 
     [Serializable]
@@ -797,7 +817,8 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
-        public AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
+        // The controller asset's clips, one a state, named after the state (the scene sets them).
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
     }
 
     public struct AnimatorStateInfo
@@ -837,6 +858,9 @@ namespace UnityEngine
         readonly HashSet<string> m_Triggers = new HashSet<string>();
         string m_State;
         float m_StateTime;
+        AnimationClip m_Clip;
+        bool m_FirstTick;
+        static readonly HashSet<Animator> s_Playing = new HashSet<Animator>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
@@ -854,6 +878,12 @@ namespace UnityEngine
         {
             m_State = stateName;
             m_StateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+            m_Clip = null;
+            if (runtimeAnimatorController != null)
+                m_Clip = Array.Find(runtimeAnimatorController.animationClips, c => c != null && c.name == stateName);
+            m_FirstTick = true;
+            if (m_Clip != null)
+                s_Playing.Add(this);
         }
 
         public void Play(int stateNameHash) { }
@@ -878,7 +908,45 @@ namespace UnityEngine
 
         public int GetInteger(string name) { int v; return m_Ints.TryGetValue(name, out v) ? v : 0; }
 
-        public void Update(float deltaTime) { m_StateTime += deltaTime * speed; }
+        public void Update(float deltaTime)
+        {
+            float length = m_Clip != null && m_Clip.length > 0f ? m_Clip.length : 1f;
+            float from = m_StateTime * length;
+            m_StateTime += deltaTime * speed / length;
+            if (m_Clip == null)
+                return;
+            float to = m_StateTime * length;
+            AnimationClip clip = m_Clip;
+            bool first = m_FirstTick;
+            m_FirstTick = false;
+            foreach (AnimationEvent evt in clip.events)
+            {
+                if ((evt.time > from || (first && evt.time == from)) && evt.time <= to && m_Clip == clip && Engine.Alive(this))
+                    gameObject.SendMessage(evt.functionName, Parameter(evt), SendMessageOptions.DontRequireReceiver);
+            }
+            if (to >= clip.length && m_Clip == clip)
+                s_Playing.Remove(this);
+        }
+
+        static object Parameter(AnimationEvent evt)
+        {
+            if (evt.objectReferenceParameter != null) return evt.objectReferenceParameter;
+            if (evt.stringParameter != null) return evt.stringParameter;
+            return evt.intParameter != 0 ? (object)evt.intParameter : evt.floatParameter != 0f ? (object)evt.floatParameter : null;
+        }
+
+        // As Unity's animation update between Update and LateUpdate: the animators of active objects that play a clip
+        // advance, and the clip's events reach their GameObject.
+        internal static void UpdateAll(float deltaTime)
+        {
+            foreach (Animator animator in new List<Animator>(s_Playing))
+            {
+                if (!Engine.Alive(animator))
+                    s_Playing.Remove(animator);
+                else if (animator.isActiveAndEnabled)
+                    animator.Update(deltaTime);
+            }
+        }
 
         public void Rebind() { m_State = null; m_StateTime = 0f; }
 

@@ -169,6 +169,7 @@ namespace UnityEngine
                 Engine.RunUpdate("Update", Engine.Phase.Update);
                 Engine.ResumeCoroutines(Engine.Phase.Update);
                 Engine.RunInvokes();
+                Animator.UpdateAll(Time.deltaTime);
                 Engine.RunUpdate("LateUpdate", Engine.Phase.LateUpdate);
                 Engine.ResumeCoroutines(Engine.Phase.EndOfFrame);
                 Engine.ProcessDestroys();
