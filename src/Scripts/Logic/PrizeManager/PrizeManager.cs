@@ -167,6 +167,7 @@ public class PrizeManager : Module<PrizeManager> {
 
         MachineManager.onPostMachineSetEvent += on_post_machine_set_listener;
         Progression.on_level_change_event += on_level_change_listener;
+        Collection.on_prize_sold_event += on_prize_sold_listener;
 
        prizePrefabsDic = new Dictionary<string, Prize>();
        prizePrefabForDisplayDic = new Dictionary<string, GameObject>();
@@ -541,6 +542,7 @@ public class PrizeManager : Module<PrizeManager> {
 
         MachineManager.onPostMachineSetEvent -= on_post_machine_set_listener;
         Progression.on_level_change_event -= on_level_change_listener;
+        Collection.on_prize_sold_event -= on_prize_sold_listener;
     }
 
     /// <summary>
@@ -609,6 +611,10 @@ public class PrizeManager : Module<PrizeManager> {
         if (m_refresh_collection_levels.Contains(current_level)) {
             refresh_prize_collection();
         }
+    }
+
+    private void on_prize_sold_listener(int sell_value) {
+        PlayerStats.Instance.AddAmount(PlayerResourceType.PrimaryCurrency, sell_value, PlayerResourceChangeType.TradeIn);
     }
 
     [Conditional("UNITY_EDITOR")]

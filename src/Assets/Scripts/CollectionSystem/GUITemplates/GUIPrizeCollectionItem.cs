@@ -79,6 +79,8 @@ public class GUIPrizeCollectionItem : MonoBehaviour
 	{
 		for (int i = 0; i < this.prizes.Length; i++) {
 			this.prizes [i].Initialize (collection.get_prize_display_prefab (i));
+			int index = i;
+			UIEventListener.Get (this.prizes [i].gameObject).onClick = delegate { this.collectionTarget.sell_trinket (index); };
 		
 			int tier = collection.Tier;
 			if(tier >= collection.Data.TierRequirementsData.Length)

@@ -81,5 +81,6 @@ public class PrizeCollectionPage : GUIPage
 
         widgetPrimary.Deactuate();
         widgetPremium.Deactuate();
+        PrizelineSpawnEffect.Instance.on_prizeline_screen_closed_listener();
     }
 }
