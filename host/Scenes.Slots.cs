@@ -72,32 +72,30 @@ public static partial class Scenes
 		Set(themes, "themeItemPrefab", tile);
 		ShowHideAnimation(themes);
 
-		// The tutorial prompts: prefabs the manager instantiates, each kept as done under its save key. Those dismissed by a
-		// tap on the screen leave the game running (the screen button waits delayTime of game time); those with their own
-		// button pause it.
+		// The tutorial prompts: prefabs the manager instantiates, each kept as done under its save key; they pause the game
+		// while shown.
 		TutorialManager tutorials = Object.FindObjectOfType<TutorialManager>();
-		void Prompt<T>(string field, bool pause, bool mainScreenOnly = false, SkillVideoTutorial.SkillTutorialType skill = default) where T : TutorialPrompt
+		void Prompt<T>(string field, bool mainScreenOnly = false, SkillVideoTutorial.SkillTutorialType skill = default) where T : TutorialPrompt
 		{
 			Object.DestroyImmediate(tutorials.transform.Find(field).gameObject);
 			string name = char.ToUpperInvariant(field[0]) + field.Substring(1);
 			T prompt = EngineHost.CreatePrefab(name, typeof(T)).GetComponent<T>();
 			prompt.SaveKey = "Tutorial." + name;
-			prompt.Pause = pause;
 			prompt.MainScreenNoDialogsOnly = mainScreenOnly;
 			if (prompt is SkillVideoTutorial)
 				Set(prompt, "skillTutorialType", skill);
 			Set(tutorials, field, prompt);
 		}
-		Prompt<NotEnoughCoinTutorial>("notEnoughCoinTutorial", false);
-		Prompt<CoinAttackTutorial>("coinAttackTutorial", false, true);
-		Prompt<ShakeSystemTutorial>("shakeSystemTutorial", false, true);
-		Prompt<SkillVideoTutorial>("giantCoinVideoTutorial", true, true, SkillVideoTutorial.SkillTutorialType.DropGiant);
-		Prompt<SkillVideoTutorial>("coinWallVideoTutorial", true, true, SkillVideoTutorial.SkillTutorialType.RaiseWall);
-		Prompt<SkillVideoTutorial>("coinShowerVideoTutorial", true, true, SkillVideoTutorial.SkillTutorialType.CoinShower);
-		Prompt<DailyQuestTutorial>("dailyQuestTutorial", true, true);
-		Prompt<SlotSpinTutorial>("spinWheelSpinTutorial", true);
-		Prompt<SlotSpinVideoTutorial>("spinWheelVideoTutorial", true);
-		Prompt<PiggyBankTutorial>("piggyBankTutorial", true, true);
+		Prompt<NotEnoughCoinTutorial>("notEnoughCoinTutorial");
+		Prompt<CoinAttackTutorial>("coinAttackTutorial", true);
+		Prompt<ShakeSystemTutorial>("shakeSystemTutorial", true);
+		Prompt<SkillVideoTutorial>("giantCoinVideoTutorial", true, SkillVideoTutorial.SkillTutorialType.DropGiant);
+		Prompt<SkillVideoTutorial>("coinWallVideoTutorial", true, SkillVideoTutorial.SkillTutorialType.RaiseWall);
+		Prompt<SkillVideoTutorial>("coinShowerVideoTutorial", true, SkillVideoTutorial.SkillTutorialType.CoinShower);
+		Prompt<DailyQuestTutorial>("dailyQuestTutorial", true);
+		Prompt<SlotSpinTutorial>("spinWheelSpinTutorial");
+		Prompt<SlotSpinVideoTutorial>("spinWheelVideoTutorial");
+		Prompt<PiggyBankTutorial>("piggyBankTutorial", true);
 
 		// The first-play spawns: the first special coins are the skill coins (shower, wall, giant reward), each turning the
 		// board coin nearest its point; the first prizes are the first prize of the first prize lines.
