@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 public class GUIPopup : MonoBehaviour {
 
@@ -92,7 +93,7 @@ public class GUIPopup : MonoBehaviour {
 		
 		if(!(this is GUIPage)) {
 			ActivatedPopupCount--;
-			PopupStack.Pop();
+			PopupStack = new Stack<GUIPopup>(PopupStack.Where(p => p != this).Reverse());	// this one, also when a later popup is still open
 			if(CurrentPopup == this || CurrentPopup == null)	// if CurrentPopup is null, force it to be null. otherwise NPGs will lose their outline due to ignorant to main menu's light map changing
 				CurrentPopup = null;
 		}

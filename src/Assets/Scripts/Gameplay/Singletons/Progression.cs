@@ -510,13 +510,14 @@ public class Progression : Module<Progression> {
         Platform.Instance.CurrentLevelVideoCount = 0;
         CurrentLevel++;
 
-        cachedLevelData = currentLevelData;
-        cachedLevel = CurrentLevel;
-
         if (isCachingLevelUpReward)
         {
             GiveLevelUpReward(cachedLevelData);
         }
+
+        cachedLevelData = currentLevelData;
+        cachedLevel = CurrentLevel;
+
         isCachingLevelUpReward = true;
 
         ChestData chestData = DataManager.GetChestDataByID(cachedLevelData.reward_chest);
