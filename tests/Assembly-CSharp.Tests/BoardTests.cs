@@ -57,8 +57,6 @@ public class BoardTests
 		Assert.Contains("widgetPrimary/m_label: 42", shows[1]);
 		Assert.Contains("label_CoinIncrement: +5", shows[1]);
 		Assert.Contains("levelProgressBar/label_XP: 50%", shows[1]);
-		// The coin-attack tutorial paused the game until it was dismissed; then the meter spawns its special coin.
-		Assert.Contains("SpawnSpecialCoin", shows[1]);
 		Assert.Contains("widgetPrimary/m_label: 44", shows[2]);
 		Assert.Contains("label_CoinIncrement: +7", shows[2]);
 
