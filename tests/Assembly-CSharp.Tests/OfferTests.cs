@@ -1,0 +1,102 @@
+using Xunit;
+
+public class OfferTests
+{
+	static IEnumerable<string> Repeat(int times, params string[] commands) => Enumerable.Repeat(commands, times).SelectMany(c => c);
+
+	static SavedDataManager.PlayerSave Save(Game game)
+	{
+		var save = SGF.PBSerializer.NDeserialize<SavedDataManager.PlayerSave>(File.ReadAllBytes(Path.Combine(game.DataPath, "PlayerSave.data")));
+		save.OnAfterDeserialize();
+		return save;
+	}
+
+	static string Between(string output, string from, string to)
+	{
+		int start = output.IndexOf(from);
+		return output.Substring(start, output.IndexOf(to, start + from.Length) - start);
+	}
+
+	// J16: 30 s without a touch show an interstitial (none earlier, none while the shop is open); the exit dialog's coins
+	// for a video play the video, the reward dialog pays on collect, and the placement counts the view in the save.
+	[Fact]
+	public void Idle_interstitial_and_a_rewarded_video_paid_by_the_reward_dialog()
+	{
+		using var game = new Game();
+		string output = game.Run(new[] { "wait 1", "tap CoinDropButton", "wait 29", "wait 2", "click GUIManager/mainPage/button_Shop", "wait 40", "key Escape", "wait 1" }
+			.Concat(Repeat(41, "tap CoinDropButton"))
+			.Concat(new[] { "wait 1", "key Escape", "wait 1", "show", "click GUIManager/exitDialogWithFreeCoin/btn_FreeCoinVideo", "wait 2",
+				"click GUIManager/incentiveRewardDialog/button_Collect", "wait 2", "show", "quit" }).ToArray());
+		Assert.DoesNotContain("ShowInterstitial", Between(output, "> wait 29", "> wait 2"));
+		Assert.Contains("ShowInterstitial", Between(output, "> wait 2", "> click"));
+		Assert.DoesNotContain("ShowInterstitial", Between(output, "> wait 40", "> key Escape"));
+		Assert.Contains("btn_FreeCoinVideo/label_freeCoinVideoAmount: 30", output);
+		Assert.Contains("rewarded video shown, watched to the end", output);
+		string paid = output.Substring(output.IndexOf("> click GUIManager/incentiveRewardDialog/button_Collect"));
+		Assert.Contains("widgetPrimary/m_label: 34", paid);
+		SavedDataManager.PlayerSave save = Save(game);
+		Assert.Equal(1, save.get_int("Incentivized::FreePrimary::FrequencyCapTimesShown"));
+		Assert.Equal(1, save.get_int("Incentivized::GlobalFrequencyCapTimesShown"));
+	}
+
+	// J17: once the skill buttons are unlocked (first wall coin, level 2) and 30 s have passed, the rules offer free cash
+	// (cash <= 2) and, once, a giant coin on the skill button; each is taken for a video and applied. Next come the free
+	// coins of the shop, whose button opens the shop; a special coin by a gutter or the plow offers coin walls and a shower.
+	[Fact]
+	public void Bonus_offers_slide_in_when_their_rules_hold_and_give_their_item_for_a_video()
+	{
+		using var game = new Game();
+		string output = game.Run(new[] { "wait 1" }
+			.Concat(Repeat(12, "tap CoinDropButton"))
+			.Concat(new[] { "wait 2" })
+			.Concat(Repeat(3, "trigger Coin1005(Clone) DetectorCollection", "trigger Coin1005(Clone) DetectorCollection", "wait 1.5",
+				"trigger Coin1005(Clone) DetectorCollection", "trigger Coin1005(Clone) DetectorCollection", "wait 1.5",
+				"trigger Coin1003(Clone) DetectorCollection", "wait 1.5"))
+			.Concat(new[] { "click GUIManager/levelUpDialog/button_collect", "wait 10", "show",
+				"click GUIManager/mainPage/leftBonusButtons/FreePremiumCurrency/m_button/button_watchVideo", "wait 1", "show",
+				"click GUIManager/incentiveRewardDialog/button_Collect", "wait 1",
+				"click GUIManager/mainPage/skillButtonManager/skill_dropGiant/button", "wait 2", "show",
+				"trigger Coin1001(Clone) DetectorCollection", "wait 2", "show", "wait 1",
+				"click GUIManager/mainPage/rightBonusButton/FreeCoins_Shop/m_button/button", "wait 1", "show", "click GUIManager/shopDialog/backButton", "wait 10",
+				"trigger Coin1014(Clone) GutterTrackerLeft", "trigger Coin1014(Clone) PlowTracker", "wait 6", "show",
+				"click GUIManager/mainPage/skillButtonManager/skill_raiseWall/button", "wait 2",
+				"click GUIManager/mainPage/skillButtonManager/skill_coinShower/button", "wait 2", "quit" }).ToArray());
+
+		string offered = output.Substring(output.IndexOf("> click GUIManager/levelUpDialog/button_collect"));
+		Assert.Contains("leftBonusButtons/FreePremiumCurrency/m_button/label_Offer: Free cash for a video", offered);
+		Assert.Contains("rightBonusButton/GiantCoinVideo/m_button/label_Offer: A giant coin for a video", offered);
+		Assert.Contains("grid_NormalReward/rewardItemNormal0/label_RewardAmount: 4", offered);
+		Assert.Contains("widgetPremium/m_label: 5", offered.Substring(offered.IndexOf("skill_dropGiant/button")));
+		Assert.Contains("PushEvent_GaintCoin_ADSuccess", offered);
+		Assert.DoesNotContain("no object Coin1001(Clone)", offered);
+		Assert.Contains("leftBonusButtons/CoinWallVideo/m_button/label_Offer: Coin walls for a video", offered);
+		Assert.Contains("rightBonusButton/CoinShowerVideo/m_button/label_Offer: A coin shower for a video", offered);
+		Assert.Contains("PushEvent_Wall_ADSuccess", offered);
+		Assert.Contains("PushEvent_CoinShower_ADSuccess", offered);
+		Assert.Contains("rightBonusButton/FreeCoins_Shop/m_button/label_Offer: Free coins in the shop", offered);
+		Assert.Contains("[screen] popup shopDialog", offered);
+		SavedDataManager.PlayerSave save = Save(game);
+		Assert.Equal(1, save.get_int("Incentivized::FreePremium::FrequencyCapTimesShown"));
+		Assert.Equal(3, save.get_int("Incentivized::SkillToast::FrequencyCapTimesShown"));
+	}
+
+	// J23: Escape on the main page opens the exit dialog, and on a popup closes it; with fewer than 5 coins and no video
+	// for 180 s the exit dialog gives 10 free coins; its yes quits the game.
+	[Fact]
+	public void Escape_opens_the_exit_dialog_or_free_coins_with_few_coins_and_closes_popups()
+	{
+		using var game = new Game();
+		string output = game.Run(new[] { "wait 1", "key Escape", "wait 1", "show", "key Escape", "wait 1", "show", "wait 180" }
+			.Concat(Repeat(45, "tap CoinDropButton"))
+			.Concat(new[] { "wait 2", "key Escape", "wait 1", "show", "click GUIManager/exitDialogWithFreeCoin/btn_FreeCoin", "wait 2", "show",
+				"key Escape", "wait 1", "click GUIManager/exitDialog/affirmativeButton", "show" }).ToArray());
+		string[] screens = output.Split("> show");
+		Assert.Contains("[screen] popup exitDialog", screens[1]);
+		Assert.DoesNotContain("[screen] popup exitDialog", screens[2]);
+		Assert.Contains("widgetPrimary/m_label: 3", screens[3]);
+		Assert.Contains("btn_FreeCoin/label_freeCoinAmount: 10", screens[3]);
+		Assert.DoesNotContain("btn_FreeCoinVideo", screens[3]);
+		Assert.Contains("widgetPrimary/m_label: 13", screens[4]);
+		Assert.Equal(5, screens.Length);
+	}
+}
