@@ -13,6 +13,25 @@ public class UICenterOnChild : MonoBehaviour
 
 	public GameObject centeredObject { get { return mCenteredObject; } }
 
+	// As NGUI's: inside a scroll view it recenters when enabled.
+	void OnEnable()
+	{
+		if (GetComponentInParent<UIScrollView>() != null) Recenter();
+	}
+
+	// NGUI centers on the active child closest to the panel's center; without layout here, the first active child.
+	public void Recenter()
+	{
+		for (int i = 0; i < transform.childCount; ++i)
+		{
+			if (transform.GetChild(i).gameObject.activeSelf)
+			{
+				CenterOn(transform.GetChild(i));
+				return;
+			}
+		}
+	}
+
 	public void CenterOn(Transform target)
 	{
 		mCenteredObject = target != null ? target.gameObject : null;
