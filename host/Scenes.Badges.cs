@@ -18,10 +18,6 @@ public static partial class Scenes
 		GUIBadgeThemeBoard board = SerializedField<GUIBadgeThemeBoard>(themeDialog, "badgeThemeBoardTemplate");
 		Set(board, "badgePieceTemplate", SceneChild<GUIBadgePiece>(SerializedField<UIGrid>(board, "grid"), "badgePieceTemplate"));
 
-		// The coin attack tutorial (shown at the first coin attack, which a daily quest counts) does not stop the game time:
-		// paused, its screen button, enabled after delayTime seconds of game time, could never be pressed.
-		Set(SerializedField<TutorialPrompt>(UnityEngine.Object.FindObjectOfType<TutorialManager>(), "coinAttackTutorial"), "Pause", false);
-
 		DailyQuestPage quests = gui.GetComponentInChildren<DailyQuestPage>(true);
 		Set(quests, "questItemTemplate", SceneChild<QuestItem>(SerializedField<UIGrid>(quests, "grid"), "questItemTemplate"));
 	}

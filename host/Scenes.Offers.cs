@@ -90,7 +90,7 @@ public static partial class Scenes
 		Set(machine.GetComponentInChildren<BonusTestCoinShowerVideo>(true), "m_item_colliders", new[] { ItemTracker(machine, "PlowTracker") });
 
 		// The first-play special coins (the game's FTUESpawnSystem.SpecialCoinScript: coin, x, z): its first, a wall coin, is
-		// the skill coin that unlocks the skill buttons, which the offers wait for. (J21's scene may set the same list.)
+		// the skill coin that unlocks the skill buttons, which the offers wait for.
 		var ftueCoins = new Dictionary<string, string> { { "Teal", "m_wall_coin_prefab" }, { "Red", "m_reward_giant_prefab" }, { "Silver", "m_silver_coin_prefab" }, { "Blue", "m_shower_coin_prefab" }, { "Dollar", "m_premium_coin_prefab" } };
 		string[] script = ABVariables.FTUE_SPECIAL_COIN_SCRIPT.Value.Split(',');
 		Set(UnityEngine.Object.FindObjectOfType<FTUESpawnManager>(), "m_coin_list", Enumerable.Range(0, script.Length / 3)

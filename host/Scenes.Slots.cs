@@ -97,16 +97,8 @@ public static partial class Scenes
 		Prompt<SlotSpinVideoTutorial>("spinWheelVideoTutorial");
 		Prompt<PiggyBankTutorial>("piggyBankTutorial", true);
 
-		// The first-play spawns: the first special coins are the skill coins (shower, wall, giant reward), each turning the
-		// board coin nearest its point; the first prizes are the first prize of the first prize lines.
-		Machine machine = Field<MachineManager.MachineData[]>(Object.FindObjectOfType<MachineManager>(), "machineDatas")[0].prefab;
+		// The first-play prizes: the first prize of the first prize lines (the first-play coins: see Scenes.Offers.cs).
 		FTUESpawnManager ftue = Object.FindObjectOfType<FTUESpawnManager>();
-		Set(ftue, "m_coin_list", new List<FTUECoinSpawn>
-		{
-			new FTUECoinSpawn(Field<Coin>(machine, "m_shower_coin_prefab"), new Vector3(0f, 0.0913f, 0.5f)),
-			new FTUECoinSpawn(Field<Coin>(machine, "m_wall_coin_prefab"), new Vector3(-0.3f, 0.0913f, 0.5f)),
-			new FTUECoinSpawn(Field<Coin>(machine, "m_reward_giant_prefab"), new Vector3(0.3f, 0.0913f, 0.5f)),
-		});
 		Collection[] lines = Object.FindObjectOfType<PrizeManager>().Collections ?? new Collection[0];
 		Set(ftue, "m_prize_list", lines.Where(line => line.ItemPrefabs != null && line.ItemPrefabs.Length > 0).Take(2).Select(line => line.ItemPrefabs[0]).ToList());
 	}
