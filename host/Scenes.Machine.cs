@@ -28,9 +28,12 @@ public static partial class Scenes
 		("m_reward_tower_prefab", "1017", "Tower", "Tower"),
 	};
 
+	// The machine prefab: the other areas add their parts of the machine to it.
+	static GameObject MachinePrefab;
+
 	static void SetUpMachine()
 	{
-		GameObject machine = EngineHost.CreatePrefab("RedBrick", typeof(MachineOriginal));
+		GameObject machine = MachinePrefab = EngineHost.CreatePrefab("RedBrick", typeof(MachineOriginal));
 		MachineOriginal original = machine.GetComponent<MachineOriginal>();
 		Set(original, "identifier", "RedBrick");
 		Set(original, "m_has_shake_meter", true);

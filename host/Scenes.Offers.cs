@@ -49,23 +49,11 @@ public static partial class Scenes
 		IncentiveRewardDialog reward = gui.GetComponentInChildren<IncentiveRewardDialog>(true);
 		Items<RewardItemNormal>(reward, "rewardItemNormal", 2);
 		Items<RewardItem>(reward, "rewardItem", 2);
-		// The coin and cash icons that fly to the counters when the reward and exit dialogs pay (CollectResourcesManager);
-		// the flyoffs' own scene set-up may have set them already.
-		CollectResourcesManager collect = UnityEngine.Object.FindObjectOfType<CollectResourcesManager>();
-		foreach (string field in new[] { "coinConfig", "cashConfig" })
-		{
-			CollectConfig config = OfferField<CollectConfig>(collect, field);
-			if (config.Prefab == null)
-			{
-				config.Prefab = EngineHost.CreatePrefab("Collect" + field, typeof(UISprite));
-				Child(config.Prefab, "Icon");
-			}
-		}
 
 		// The exit dialog with free coins: each amount label sits on its button (free coins, or coins for a video).
 		ExitDialogWithFreeCoin exit = gui.GetComponentInChildren<ExitDialogWithFreeCoin>(true);
-		OfferField<UILabel>(exit, "label_freeCoinAmount").transform.SetParent(OfferField<UIButton>(exit, "btn_FreeCoin").transform, false);
-		OfferField<UILabel>(exit, "label_freeCoinVideoAmount").transform.SetParent(OfferField<UIButton>(exit, "btn_FreeCoinVideo").transform, false);
+		Get<UILabel>(exit, "label_freeCoinAmount").transform.SetParent(Get<UIButton>(exit, "btn_FreeCoin").transform, false);
+		Get<UILabel>(exit, "label_freeCoinVideoAmount").transform.SetParent(Get<UIButton>(exit, "btn_FreeCoinVideo").transform, false);
 
 		GameObject items = UnityEngine.Object.FindObjectOfType<BonusItemsManager>().gameObject;
 		foreach (var premium in PremiumItems)
@@ -77,12 +65,12 @@ public static partial class Scenes
 
 		// The rules on the machine: each named after its offer. With no confirmation dialog, a rule does not wait for one.
 		// (The machine prefab is not active in a scene: its timers' rules are found with includeInactive.)
-		Machine machine = OfferField<MachineManager.MachineData[]>(UnityEngine.Object.FindObjectOfType<MachineManager>(), "machineDatas")[0].prefab;
+		Machine machine = MachinePrefab.GetComponent<Machine>();
 		foreach (BonusTestTimer timer in machine.GetComponentsInChildren<BonusTestTimer>(true))
 			Set(timer, "bonusTests", timer.GetComponentsInChildren<BonusTest>(true));
 		foreach (BonusTest test in machine.GetComponentsInChildren<BonusTest>(true))
 		{
-			Set(test, "m_identifier", OfferField<BonusTestType>(test, "bonusTestType").ToString());
+			Set(test, "m_identifier", Get<BonusTestType>(test, "bonusTestType").ToString());
 			Set(test, "m_wait_for_purchased", false);
 		}
 		// Trigger volumes by the side gutters (coin walls offer) and by the plow (coin shower offer).
@@ -94,20 +82,20 @@ public static partial class Scenes
 		var ftueCoins = new Dictionary<string, string> { { "Teal", "m_wall_coin_prefab" }, { "Red", "m_reward_giant_prefab" }, { "Silver", "m_silver_coin_prefab" }, { "Blue", "m_shower_coin_prefab" }, { "Dollar", "m_premium_coin_prefab" } };
 		string[] script = ABVariables.FTUE_SPECIAL_COIN_SCRIPT.Value.Split(',');
 		Set(UnityEngine.Object.FindObjectOfType<FTUESpawnManager>(), "m_coin_list", Enumerable.Range(0, script.Length / 3)
-			.Select(i => new FTUECoinSpawn(OfferField<Coin>(machine, ftueCoins[script[i * 3]]), new Vector3(float.Parse(script[i * 3 + 1], System.Globalization.CultureInfo.InvariantCulture), 0.0913f, float.Parse(script[i * 3 + 2], System.Globalization.CultureInfo.InvariantCulture)))).ToList());
+			.Select(i => new FTUECoinSpawn(Get<Coin>(machine, ftueCoins[script[i * 3]]), new Vector3(float.Parse(script[i * 3 + 1], System.Globalization.CultureInfo.InvariantCulture), 0.0913f, float.Parse(script[i * 3 + 2], System.Globalization.CultureInfo.InvariantCulture)))).ToList());
 
 		// The slide-in buttons, on the left or right of the main page as their rule's timer.
 		MainPage main = gui.GetComponentInChildren<MainPage>(true);
 		foreach (BonusItemSlideInButton old in main.BonusButtons)
 			UnityEngine.Object.DestroyImmediate(old.gameObject);
 		var placements = machine.GetComponentsInChildren<BonusTestTimer>(true)
-			.SelectMany(timer => OfferField<BonusTest[]>(timer, "bonusTests").Select(test => (test.Identifier, timer.ToastPlacement)))
+			.SelectMany(timer => Get<BonusTest[]>(timer, "bonusTests").Select(test => (test.Identifier, timer.ToastPlacement)))
 			.ToDictionary(p => p.Identifier, p => p.ToastPlacement);
 		var buttons = new List<BonusItemSlideInButton>();
 		foreach (var offer in SlideIns)
 		{
 			string id = offer.type.ToString();
-			Transform side = placements[id] == BonusToastPlacement.Left ? OfferField<Transform>(main, "leftBonusButtons") : OfferField<Transform>(main, "rightBonusButton");
+			Transform side = placements[id] == BonusToastPlacement.Left ? Get<Transform>(main, "leftBonusButtons") : Get<Transform>(main, "rightBonusButton");
 			buttons.Add(SlideIn(side.gameObject, offer.type, placements[id], offer.text, main.SkillButtonManager));
 		}
 		Set(main, "bonusButtons", buttons.ToArray());
@@ -154,17 +142,5 @@ public static partial class Scenes
 		tracker.AddComponent<BoxCollider>().isTrigger = true;
 		tracker.AddComponent<Rigidbody>().isKinematic = true;
 		return tracker.AddComponent<ItemCollisionTracker>();
-	}
-
-	// Reads a serialized field (private fields of base classes too).
-	static T OfferField<T>(object target, string field)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-			if (f != null)
-				return (T)f.GetValue(target);
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
 	}
 }

@@ -1,7 +1,6 @@
 // Scene "Main": the prize lines (PrizeManager's collections with their prize prefabs and display models), the rows of
 // the prize collection page, the prize offer dialog's slots, the reward box and the premium item that spawns a line.
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
@@ -35,8 +34,7 @@ public static partial class Scenes
 		Items<Transform>(Object.FindObjectOfType<RewardBoxManager>().GetComponentInChildren<RewardBoxBehaviour>(true), "enterLcoation", 4);
 
 		// The machine's spawn points: where a prize drops in, and the places a prize line lands on.
-		MachineManager machines = Object.FindObjectOfType<MachineManager>();
-		GameObject machine = ((MachineManager.MachineData[])typeof(MachineManager).GetField("machineDatas", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(machines))[0].prefab.gameObject;
+		GameObject machine = MachinePrefab;
 		SpawnPoint(machine, "TrinketSpawnTransform", new Vector3(0.19f, 0.28f, -1.35f), false);
 		for (int i = 0; i < 3; i++)
 			SpawnPoint(machine, "PrizeSpawnPoint" + i, new Vector3(i * 0.4f - 0.4f, 0.3f, -1.2f), true);
@@ -47,13 +45,7 @@ public static partial class Scenes
 		// The chest dialog's list of all rewards once the chest is empty.
 		Items<RewardItem>(gui.GetComponentInChildren<ChestRewardDialog>(true), "finalRewardItems", 4);
 
-		// The reward dialog after a video shows a chest or mystery box reward, twice when doubled.
-		Items<RewardItem>(gui.GetComponentInChildren<IncentiveRewardDialog>(true), "rewardItem", 2);
 
-		// Buying or watching a video for a prize line goes through this premium item.
-		PrizelineSpawnPremiumItem spawnLine = Child(Object.FindObjectOfType<BonusItemsManager>().gameObject, PrizelineSpawnPremiumItem.IDENTIFIER).AddComponent<PrizelineSpawnPremiumItem>();
-		Set(spawnLine, "m_identifier", PrizelineSpawnPremiumItem.IDENTIFIER);
-		Set(spawnLine, "placement", IncentVideoPlacement.PrizelineSpawn);
 	}
 
 	static void SpawnPoint(GameObject machine, string name, Vector3 position, bool random)

@@ -30,29 +30,6 @@ public static partial class Scenes
 		compensation.Find("label_Cash").SetParent(compensation.Find("location_CashOrigin"), false);
 		compensation.Find("label_Coin").SetParent(compensation.Find("location_CoinOrigin"), false);
 
-		// The icons that fly to the counters when the level-up, welcome-back and compensation dialogs pay
-		// (unless another area's set-up gave them already).
-		CollectResourcesManager collect = Object.FindObjectOfType<CollectResourcesManager>();
-		foreach (string field in new[] { "coinConfig", "cashConfig", "xpConfig" })
-			if (ProgressField<CollectConfig>(collect, field).Prefab == null)
-				ProgressField<CollectConfig>(collect, field).Prefab = FlyingIcon(field);
 
-		// The reward dialog after a video (the welcome back's x2): the reward and its double (unless another area gave them).
-		IncentiveRewardDialog videoReward = gui.GetComponentInChildren<IncentiveRewardDialog>(true);
-		if (ProgressField<RewardItemNormal[]>(videoReward, "rewardItemNormal").Length == 0)
-			Items<RewardItemNormal>(videoReward, "rewardItemNormal", 2);
-	}
-
-	static T ProgressField<T>(object owner, string field)
-	{
-		return (T)owner.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(owner);
-	}
-
-	// A flying icon: the root moves, its child (the picture) spins.
-	static GameObject FlyingIcon(string name)
-	{
-		GameObject icon = EngineHost.CreatePrefab(name + "Icon");
-		Child(icon, "picture").AddComponent<UISprite>();
-		return icon;
 	}
 }

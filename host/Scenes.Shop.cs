@@ -1,26 +1,13 @@
-// Scene "Main", the shop's part: the coin and cash icons that fly from a shop reward to the counters (CollectResourcesManager's
-// configs, when no other part of the scene has given them); the piggy bank dialog's reward row; the offer packs that
+// Scene "Main", the shop's part: the piggy bank dialog's reward rows; the offer packs that
 // OfferPackManager holds (the skill pack for cash, the welcome pack for real money) with their rewards; the offer dialog's
 // purchase button (a sprite that scales when pressed).
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
 {
 	static partial void SetUpShop(GameObject gui)
 	{
-		CollectResourcesManager collect = Object.FindObjectOfType<CollectResourcesManager>();
-		foreach (string field in new[] { "coinConfig", "cashConfig" })
-		{
-			var config = (CollectConfig)typeof(CollectResourcesManager).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(collect);
-			if (config.Prefab == null)
-			{
-				config.Prefab = EngineHost.CreatePrefab(field.Replace("Config", "Icon"));
-				Child(config.Prefab, "icon");
-			}
-		}
-
 		Items<RewardItem>(gui.GetComponentInChildren<PiggyBankDialog>(true), "rewardItems", 3);
 
 		OfferPackManager offers = Object.FindObjectOfType<OfferPackManager>();

@@ -3,7 +3,6 @@
 // coin landing sets off the earthquake) and what its boost coins start; the active boost dialog and the main page's button
 // to it; the coin wave's layout and the coins of the coin tower.
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
@@ -15,9 +14,7 @@ public static partial class Scenes
 		Set(skills.SkillRaiseWall, "resourcesType", PlayerResourceType.RaiseWallCount);
 		Set(skills.SkillCoinShower, "resourcesType", PlayerResourceType.CoinShowerCount);
 
-		MachineManager manager = Object.FindObjectOfType<MachineManager>();
-		var datas = (MachineManager.MachineData[])typeof(MachineManager).GetField("machineDatas", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
-		GameObject machine = datas[0].prefab.gameObject;
+		GameObject machine = MachinePrefab;
 		foreach (CoinWall wall in machine.GetComponentsInChildren<CoinWall>(true))
 		{
 			Set(wall, "m_inactive_position_y", -0.4f);
@@ -32,7 +29,7 @@ public static partial class Scenes
 		MachineOriginal original = machine.GetComponent<MachineOriginal>();
 		foreach (var (field, boost) in BoostCoins)
 		{
-			Coin coin = (Coin)typeof(MachineOriginal).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(original);
+			Coin coin = Get<Coin>(original, field);
 			Active active = coin.gameObject.AddComponent<ActiveBoost>();
 			Set(active, "m_trigger_type", Active.TriggerType.OnCollection);
 			Set(active, "m_boost_type", boost);

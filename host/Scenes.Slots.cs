@@ -2,15 +2,12 @@
 // page (its theme tile), the tutorial prompts and the first-play spawns, as the scene and its prefabs hold them.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
 {
 	static partial void SetUpSlotsAndOptions(GameObject gui)
 	{
-		T Field<T>(object owner, string field) => (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
-
 		// A page's Animator: states "Show" and "Hide", whose clips end with the page's animation events.
 		void ShowHideAnimation(Component page)
 		{
@@ -40,20 +37,6 @@ public static partial class Scenes
 		// The pay table's first row is the template itself, in the grid.
 		Set(slot, "itemTemplate", SceneChild<PayTableItem>(slot.transform.Find("grid"), "payTableItem"));
 		ShowHideAnimation(slot);
-		// The icons that fly from a slot win to the counters (unless the board area's scene gave them already).
-		CollectResourcesManager collect = Object.FindObjectOfType<CollectResourcesManager>();
-		foreach (CollectConfig config in new[] { Field<CollectConfig>(collect, "coinConfig"), Field<CollectConfig>(collect, "cashConfig") })
-		{
-			if (config.Prefab == null)
-			{
-				config.Prefab = EngineHost.CreatePrefab("CollectIcon");
-				Child(config.Prefab, "Icon");
-			}
-		}
-		// The "you got" dialog after the spin video (unless the video area's scene gave its reward rows already).
-		IncentiveRewardDialog reward = gui.GetComponentInChildren<IncentiveRewardDialog>(true);
-		if (Field<RewardItemNormal[]>(reward, "rewardItemNormal").Length == 0)
-			Items<RewardItemNormal>(reward, "rewardItemNormal", 2);
 
 		MachineThemePage themes = gui.GetComponentInChildren<MachineThemePage>(true);
 		// The first theme tile is the template itself, in the grid; its parts as the editor's ComponentAutoBindTool binds them

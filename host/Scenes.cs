@@ -165,14 +165,23 @@ public static partial class Scenes
 	// Writes a serialized field, as the scene file does (private fields of base classes too).
 	static void Set(object target, string field, object value)
 	{
+		FieldInfo f = FieldOf(target, field);
+		f.SetValue(target, value is Array a && f.FieldType.IsArray && a.GetType() != f.FieldType ? Convert(a, f.FieldType.GetElementType()) : value);
+	}
+
+	// Reads a serialized field: what the filling or the scene gave it.
+	static T Get<T>(object target, string field)
+	{
+		return (T)FieldOf(target, field).GetValue(target);
+	}
+
+	static FieldInfo FieldOf(object target, string field)
+	{
 		for (Type t = target.GetType(); t != null; t = t.BaseType)
 		{
 			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
 			if (f != null)
-			{
-				f.SetValue(target, value is Array a && f.FieldType.IsArray && a.GetType() != f.FieldType ? Convert(a, f.FieldType.GetElementType()) : value);
-				return;
-			}
+				return f;
 		}
 		throw new MissingFieldException(target.GetType().Name, field);
 	}

@@ -13,6 +13,11 @@ namespace UnityEngine
         // Frames between a request and its callback (as UnitySendMessage arrives on a later frame).
         public static int CallbackFrames = 3;
 
+        // After a rewarded video is shown, the ad SDK loads the next one: no video is ready for this long (game seconds),
+        // then VideoAdsReadyCallBack arrives.
+        public static float VideoLoadSeconds = 30f;
+        float m_VideoReadyTime;
+
         internal static readonly AndroidActivityStandIn Current = new AndroidActivityStandIn();
 
         // The activity keeps the notification setting in the app's storage (here beside the PlayerPrefs), across restarts.
@@ -27,6 +32,7 @@ namespace UnityEngine
             switch (methodName)
             {
                 case "internalIsVideoAdsReady":
+                    return Time.realtimeSinceStartup >= m_VideoReadyTime;
                 case "internalShowInterstitialAdsReady":
                 case "getFirstTimeInstallState":
                 case "CheckNetworkAccess":
@@ -34,6 +40,8 @@ namespace UnityEngine
                 case "internalShowVideoAds":
                     Debug.Log("[Android] internalShowVideoAds(): rewarded video shown, watched to the end");
                     EngineHost.SendMessageLater(CallbackFrames, "Platform", "VideoAdsClosedCallBack", "video");
+                    m_VideoReadyTime = Time.realtimeSinceStartup + VideoLoadSeconds;
+                    EngineHost.SendMessageLater(Mathf.CeilToInt(VideoLoadSeconds / EngineHost.FrameStep), "Platform", "VideoAdsReadyCallBack", "video");
                     return null;
                 case "internalShowAdsInterstitial":
                     Debug.Log("[Android] internalShowAdsInterstitial(): interstitial shown and closed");
