@@ -99,12 +99,14 @@ public class PrizeTests
 		Assert.Equal(1, Pref(game, "PlayerCoreData::RaiseWallCount") + Pref(game, "PlayerCoreData::CoinShowerCount"));
 	}
 
-	// J11: fifty coins spent bring the mystery box; collected, it opens its dialog with a reward that a video doubles.
+	// J11: fifty coins spent (six of them collected back, too few XP for a level-up dialog) bring the mystery box; collected,
+	// it opens its dialog with a reward that a video doubles.
 	[Fact]
 	public void Mystery_box_from_spent_coins_gives_a_reward_doubled_by_a_video()
 	{
 		using var game = new Game();
-		string output = game.Run(Commands(Play(17), "trigger MysteryBox(Clone) DetectorCollection", "wait 3", "show",
+		string output = game.Run(Commands(Play(2), Enumerable.Repeat("tap CoinDropButton", 44).ToArray(),
+			"trigger MysteryBox(Clone) DetectorCollection", "wait 3", "show",
 			"click GUIManager/mysteryBoxCollectDialog/videoButton", "wait 3", "click GUIManager/incentiveRewardDialog/button_Collect", "wait 3", "show", "quit"));
 		string[] screens = output.Split("> show");
 		Assert.Contains("[screen] popup mysteryBoxCollectDialog", screens[1]);

@@ -3,11 +3,13 @@ using Xunit;
 
 public class ProgressTests
 {
-	// n coins falling into the collection detector (1 XP each), three a second so that no coin attack starts.
+	// n coins dropped and falling into the collection detector (1 XP each), three a second so that no coin attack starts.
 	static IEnumerable<string> Collect(int n)
 	{
 		for (int i = 0; i < n; i += 3)
 		{
+			for (int j = i; j < Math.Min(n, i + 3); j++)
+				yield return "tap CoinDropButton";
 			for (int j = i; j < Math.Min(n, i + 3); j++)
 				yield return "trigger Coin1005(Clone) DetectorCollection";
 			yield return "wait 1.1";
@@ -54,7 +56,7 @@ public class ProgressTests
 		string output = game.Run(Steps(
 			Collect(10), "wait 1", "show", "click GUIManager/levelUpDialog/button_collect", "wait 2", "show",
 			Collect(20), "wait 1", "click GUIManager/levelUpDialog/button_collect", "wait 2",
-			"click TutorialManager/dailyQuestTutorial(Clone)/button", "wait 1", "click GUIManager/dailyQuestPage/backButton", "wait 1",
+			"click TutorialManager/DailyQuestTutorial(Clone)/button", "wait 1", "click GUIManager/dailyQuestPage/backButton", "wait 1",
 			Collect(75), "wait 1", "show", "click GUIManager/levelUpDialog/button_collect", "wait 2", "show",
 			"click GUIManager/vipDialog/backButton", "click GUIManager/ratePrerequisiteDialog/affirmativeButton", "wait 1",
 			"click GUIManager/rateDialog/button_Confirm", "wait 1", "click GUIManager/mainPage/button_Level", "wait 1", "show", "quit"));
@@ -62,7 +64,7 @@ public class ProgressTests
 		string[] screens = output.Split("> show");
 		Assert.Contains("label_level: 2", screens[1]);
 		Assert.Contains("label_CoinAmount: 20", screens[1]);
-		Assert.Contains("widgetPrimary/m_label: 75", screens[2]);   // 45 + 10 collected + 20 reward
+		Assert.Contains("widgetPrimary/m_label: 65", screens[2]);   // 45 + 20 reward (each coin collected was one dropped)
 		Assert.Contains("widgetPremium/m_label: 1", screens[2]);
 		Assert.Contains("label_level: 5", screens[3]);
 		Assert.Contains("label_CoinAmount: 40", screens[3]);
@@ -79,13 +81,14 @@ public class ProgressTests
 		Assert.True(LoadSave(game).rateClicked);
 	}
 
-	// J20: while playing a coin comes every 60 s up to the limit of 50; after 2 hours away the welcome back offers
-	// the offline coins (one a 120 s, up to the limit: 11) and, above 10, a video doubles them.
+	// J20: while playing a coin comes every 60 s up to the limit of 50 (46; 3 coins of the start layout collected: 49; 50);
+	// after 2 hours away the welcome back offers the offline coins (one a 120 s, up to the limit: 11) and, above 10, a video
+	// doubles them.
 	[Fact]
 	public void Coins_regenerate_to_the_limit_and_welcome_back_doubles_the_offline_coins_by_video()
 	{
 		using var game = new Game();
-		string first = game.Run(Steps("wait 65", "show", Collect(3), "wait 125", "show", Enumerable.Repeat("tap CoinDropButton", 11), "wait 1", "show", "quit"));
+		string first = game.Run(Steps("wait 65", "show", Enumerable.Repeat("trigger Coin1005(Clone) DetectorCollection", 3), "wait 125", "show", Enumerable.Repeat("tap CoinDropButton", 11), "wait 1", "show", "quit"));
 		string[] screens = first.Split("> show");
 		Assert.Contains("widgetPrimary/m_label: 46", screens[1]);
 		Assert.Contains("widgetPrimary/m_label: 50", screens[2]);
@@ -128,11 +131,11 @@ public class ProgressTests
 	public void Quit_saves_the_player_and_a_new_start_restores_it()
 	{
 		using var game = new Game();
-		game.Run(Steps(Enumerable.Repeat("tap CoinDropButton", 4), Collect(12), "wait 1", "click GUIManager/levelUpDialog/button_collect", "wait 4", "quit"));
+		game.Run(Steps(Collect(12), "wait 1", "click GUIManager/levelUpDialog/button_collect", "wait 4", "quit"));
 		JsonNode prefs = JsonNode.Parse(File.ReadAllText(Prefs(game)));
 		Assert.Equal("2", (string)prefs["PlayerCoreData::Level"]["Value"]);
 		Assert.Equal("2", (string)prefs["PlayerCoreData::XP"]["Value"]);
-		Assert.Equal("73", (string)prefs["PlayerCoreData::Primary"]["Value"]);   // 45 - 4 + 12 + 20
+		Assert.Equal("65", (string)prefs["PlayerCoreData::Primary"]["Value"]);   // 45 - 12 + 12 + 20
 		Assert.Equal("1", (string)prefs["PlayerCoreData::Premium"]["Value"]);
 		int onBoard = LoadSave(game).get_int("ItemStorage.NumCollectables.RedBrick");
 		Assert.True(onBoard > 0);
@@ -140,7 +143,7 @@ public class ProgressTests
 		string second = game.Run("wait 1", "click GUIManager/welcomeBakcDialog/backButton", "wait 1", "click GUIManager/mainPage/button_Level", "wait 1", "show", "quit");
 		Assert.Contains("label_Level: 2", second);
 		Assert.Contains("label_NextLevelXP:  2/20", second);
-		Assert.Contains("widgetCoin/m_label: 73", second);
+		Assert.Contains("widgetCoin/m_label: 65", second);
 		Assert.Contains("widgetCash/m_label: 1", second);
 		Assert.Equal(onBoard, LoadSave(game).get_int("ItemStorage.NumCollectables.RedBrick"));
 	}

@@ -77,8 +77,9 @@ public class ShopTests
 	}
 
 	// J13-J15 paid: with the billing stand-in set to pay (this test's own call), the game runs in this process on a save at
-	// level 7 with 3 coins in the pig. Cash packs deliver cash and VIP points (up to VIP 2); a coin pack is bought with cash
-	// at the VIP bonus; the skill pack is bought with cash; the welcome pack is delivered; the pig breaks free at VIP 2.
+	// level 7 with 3 coins in the pig, VIP 1 from the level rewards. Cash packs deliver cash and VIP points (50 more make VIP 2);
+	// a coin pack is bought with cash at the VIP bonus; the skill pack is bought with cash; the welcome pack is delivered; the
+	// pig breaks free at VIP 2.
 	[Fact]
 	public void Paid_purchases_deliver_cash_packs_coin_pack_offer_packs_and_a_free_pig()
 	{
@@ -99,14 +100,14 @@ public class ShopTests
 		int cash = stats.GetAmount(PlayerResourceType.PremiumCurrency);
 		int vipPoints = SavedDataManager.playerCoreData.vipPoints;
 		int walls = stats.GetAmount(PlayerResourceType.RaiseWallCount);
-		Assert.Equal(0, SavedDataManager.playerCoreData.vipLevel);
+		Assert.Equal(1, SavedDataManager.playerCoreData.vipLevel);
 
 		Click("GUIManager/mainPage/button_PremiumCurrency");
 		Click("GUIManager/shopDialog/cashItem5/button");
 		Click("GUIManager/shopDialog/cashItem0/button");
 		Assert.Equal(cash + 1400 + 20, stats.GetAmount(PlayerResourceType.PremiumCurrency));
 		Assert.Equal(2, SavedDataManager.playerCoreData.vipLevel);
-		Assert.Equal(vipPoints + 100 + 2 - 10 - 50, SavedDataManager.playerCoreData.vipPoints);
+		Assert.Equal(vipPoints + 100 + 2 - 50, SavedDataManager.playerCoreData.vipPoints);
 
 		Click("GUIManager/shopDialog/coinItems1/button");
 		Assert.Equal(cash + 1420 - 50, stats.GetAmount(PlayerResourceType.PremiumCurrency));
