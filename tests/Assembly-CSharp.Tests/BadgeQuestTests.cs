@@ -47,7 +47,12 @@ public class BadgeQuestTests
 	public void Badges_spawn_are_collected_into_their_theme_and_can_be_bought()
 	{
 		using var game = new Game();
-		string first = game.Run(Play(130).Append("wait 3").Append("quit").ToArray());
+		// level 5 opens the level-up, VIP and rate prompts and the coin attack its tutorial: the badge waits until they are closed
+		string first = game.Run(Play(130).Concat(new[]
+		{
+			"wait 3", "click GUIManager/levelUpDialog/button_collect", "wait 2", "click GUIManager/vipDialog/backButton",
+			"click GUIManager/ratePrerequisiteDialog/negativeButton", "wait 3", "click TutorialManager/button_Screen", "wait 3", "quit",
+		}).ToArray());
 		Assert.Contains("Player_level, Level5", first);
 		Assert.Contains("BadgeRate, BadgeSpawn_Egypt, spawn", first);
 

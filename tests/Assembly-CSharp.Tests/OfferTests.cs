@@ -40,8 +40,10 @@ public class OfferTests
 	}
 
 	// J17: once the skill buttons are unlocked (first wall coin, level 2) and 30 s have passed, the rules offer free cash
-	// (cash <= 2) and, once, a giant coin on the skill button; each is taken for a video and applied. Next come the free
-	// coins of the shop, whose button opens the shop; a special coin by a gutter or the plow offers coin walls and a shower.
+	// (cash <= 2) and, once, a giant coin on the skill button with its tutorial; the free cash is taken for a video and paid.
+	// A video takes 30 s to load after one was shown: meanwhile the free coins of the shop are offered, whose button opens the
+	// shop; then a special coin by a gutter offers coin walls, and after the next load one by the plow a shower, each taken
+	// for a video.
 	[Fact]
 	public void Bonus_offers_slide_in_when_their_rules_hold_and_give_their_item_for_a_video()
 	{
@@ -49,35 +51,33 @@ public class OfferTests
 		string output = game.Run(new[] { "wait 1" }
 			.Concat(Repeat(12, "tap CoinDropButton"))
 			.Concat(new[] { "wait 2" })
-			.Concat(Repeat(3, "trigger Coin1005(Clone) DetectorCollection", "trigger Coin1005(Clone) DetectorCollection", "wait 1.5",
-				"trigger Coin1005(Clone) DetectorCollection", "trigger Coin1005(Clone) DetectorCollection", "wait 1.5",
-				"trigger Coin1003(Clone) DetectorCollection", "wait 1.5"))
-			.Concat(new[] { "click GUIManager/levelUpDialog/button_collect", "wait 10", "show",
+			.Concat(Repeat(2, "trigger Coin1005(Clone) DetectorCollection", "trigger Coin1005(Clone) DetectorCollection", "wait 1.5",
+				"trigger Coin1005(Clone) DetectorCollection", "trigger Coin1005(Clone) DetectorCollection", "wait 1.5"))
+			.Concat(new[] { "trigger Coin1003(Clone) DetectorCollection", "wait 1.5",
+				"click GUIManager/levelUpDialog/button_collect", "wait 20", "show", "click TutorialManager/button_Screen", "wait 1",
 				"click GUIManager/mainPage/leftBonusButtons/FreePremiumCurrency/m_button/button_watchVideo", "wait 1", "show",
-				"click GUIManager/incentiveRewardDialog/button_Collect", "wait 1",
-				"click GUIManager/mainPage/skillButtonManager/skill_dropGiant/button", "wait 2", "show",
-				"trigger Coin1001(Clone) DetectorCollection", "wait 2", "show", "wait 1",
-				"click GUIManager/mainPage/rightBonusButton/FreeCoins_Shop/m_button/button", "wait 1", "show", "click GUIManager/shopDialog/backButton", "wait 10",
-				"trigger Coin1014(Clone) GutterTrackerLeft", "trigger Coin1014(Clone) PlowTracker", "wait 6", "show",
-				"click GUIManager/mainPage/skillButtonManager/skill_raiseWall/button", "wait 2",
+				"click GUIManager/incentiveRewardDialog/button_Collect", "wait 16", "show",
+				"click GUIManager/mainPage/rightBonusButton/FreeCoins_Shop/m_button/button", "wait 1", "show", "click GUIManager/shopDialog/backButton", "wait 14",
+				"trigger Coin1014(Clone) GutterTrackerLeft", "wait 6", "show",
+				"click GUIManager/mainPage/skillButtonManager/skill_raiseWall/button", "wait 30",
+				"trigger Coin1014(Clone) PlowTracker", "wait 6", "show",
 				"click GUIManager/mainPage/skillButtonManager/skill_coinShower/button", "wait 2", "quit" }).ToArray());
 
 		string offered = output.Substring(output.IndexOf("> click GUIManager/levelUpDialog/button_collect"));
 		Assert.Contains("leftBonusButtons/FreePremiumCurrency/m_button/label_Offer: Free cash for a video", offered);
 		Assert.Contains("rightBonusButton/GiantCoinVideo/m_button/label_Offer: A giant coin for a video", offered);
+		Assert.Contains("[screen] tutorial GiantCoinVideoTutorial(Clone)", offered);
 		Assert.Contains("grid_NormalReward/rewardItemNormal0/label_RewardAmount: 4", offered);
-		Assert.Contains("widgetPremium/m_label: 5", offered.Substring(offered.IndexOf("skill_dropGiant/button")));
-		Assert.Contains("PushEvent_GaintCoin_ADSuccess", offered);
-		Assert.DoesNotContain("no object Coin1001(Clone)", offered);
+		Assert.Contains("widgetPremium/m_label: 5", offered.Substring(offered.IndexOf("incentiveRewardDialog/button_Collect")));
+		Assert.Contains("rightBonusButton/FreeCoins_Shop/m_button/label_Offer: Free coins in the shop", offered);
+		Assert.Contains("[screen] popup shopDialog", offered);
 		Assert.Contains("leftBonusButtons/CoinWallVideo/m_button/label_Offer: Coin walls for a video", offered);
 		Assert.Contains("rightBonusButton/CoinShowerVideo/m_button/label_Offer: A coin shower for a video", offered);
 		Assert.Contains("PushEvent_Wall_ADSuccess", offered);
 		Assert.Contains("PushEvent_CoinShower_ADSuccess", offered);
-		Assert.Contains("rightBonusButton/FreeCoins_Shop/m_button/label_Offer: Free coins in the shop", offered);
-		Assert.Contains("[screen] popup shopDialog", offered);
 		SavedDataManager.PlayerSave save = Save(game);
 		Assert.Equal(1, save.get_int("Incentivized::FreePremium::FrequencyCapTimesShown"));
-		Assert.Equal(3, save.get_int("Incentivized::SkillToast::FrequencyCapTimesShown"));
+		Assert.Equal(2, save.get_int("Incentivized::SkillToast::FrequencyCapTimesShown"));
 	}
 
 	// J23: Escape on the main page opens the exit dialog, and on a popup closes it; with fewer than 5 coins and no video

@@ -86,8 +86,9 @@ public class SlotThemeTutorialOptionTests
 	}
 
 	// J21: on a first play the coin-attack prompt shows on the first coin attack and is dismissed by a tap, is not shown again,
-	// and the out-of-coins prompt shows in its turn; both are saved as done. The first special coins are FTUESpawnManager's:
-	// the shower coin, then the wall coin.
+	// and, the level-2 reward collected and every coin spent, the out-of-coins prompt shows in its turn; both are saved as
+	// done. The first special coins follow the game's FTUE script (FTUESpawnSystem.SpecialCoinScript): a wall coin ("Teal"),
+	// then a giant coin ("Red").
 	[Fact]
 	public void First_play_prompts_show_once_each_and_the_first_specials_follow_the_ftue_list()
 	{
@@ -100,7 +101,7 @@ public class SlotThemeTutorialOptionTests
 		commands.AddRange(new[] { "show", "wait 1", "click TutorialManager/button_Screen", "wait 1", "show" });
 		commands.AddRange(attack);
 		commands.AddRange(attack);
-		commands.Add("show");
+		commands.AddRange(new[] { "show", "click GUIManager/levelUpDialog/button_collect", "wait 2" });
 		commands.AddRange(Enumerable.Repeat("tap CoinDropButton", 80));
 		commands.AddRange(new[] { "wait 2", "tap CoinDropButton", "wait 2", "show", "wait 1", "click TutorialManager/button_Screen", "wait 1", "quit" });
 		string output = game.Run(commands.ToArray());
@@ -111,7 +112,7 @@ public class SlotThemeTutorialOptionTests
 		Assert.DoesNotContain("[screen] tutorial", shows[2]);
 		Assert.Contains("popup notEnoughCoinDialog", shows[3]);
 		Assert.Contains("tutorial NotEnoughCoinTutorial(Clone)", shows[3]);
-		Assert.Equal(new[] { "Shower Coin", "Wall Coin" }, Regex.Matches(output, @"SpawnSpecialCoin, ([^,]+),").Select(m => m.Groups[1].Value).Take(2));
+		Assert.Equal(new[] { "Wall Coin", "Giant Skill Coin" }, Regex.Matches(output, @"SpawnSpecialCoin, ([^,]+),").Select(m => m.Groups[1].Value).Take(2));
 
 		var save = PBSerializer.NDeserialize<SavedDataManager.PlayerSave>(File.ReadAllBytes(Path.Combine(game.DataPath, "PlayerSave.data")));
 		Assert.Equal(1, save.int_save_data["Tutorial.CoinAttackTutorial"]);
