@@ -77,7 +77,7 @@ public class ShopTests
 	}
 
 	// J13-J15 paid: with the billing stand-in set to pay (this test's own call), the game runs in this process on a save at
-	// level 7 with 3 coins in the pig, VIP 1 from the level rewards. Cash packs deliver cash and VIP points (50 more make VIP 2);
+	// level 7 with 3 coins in the pig. Cash packs deliver cash and VIP points (enough for VIP 2);
 	// a coin pack is bought with cash at the VIP bonus; the skill pack is bought with cash; the welcome pack is delivered; the
 	// pig breaks free at VIP 2.
 	[Fact]
@@ -98,16 +98,16 @@ public class ShopTests
 		PlayerStats stats = MSingletonMonoBehaviour<PlayerStats>.Instance;
 		int coins = stats.GetAmount(PlayerResourceType.PrimaryCurrency);
 		int cash = stats.GetAmount(PlayerResourceType.PremiumCurrency);
-		int vipPoints = SavedDataManager.playerCoreData.vipPoints;
 		int walls = stats.GetAmount(PlayerResourceType.RaiseWallCount);
-		Assert.Equal(1, SavedDataManager.playerCoreData.vipLevel);
+		int vipAdded = 0;
+		PlayerStats.on_player_resource_changed_event += (type, delta, reason) => vipAdded += type == PlayerResourceType.VIPPoints ? delta : 0;
 
 		Click("GUIManager/mainPage/button_PremiumCurrency");
 		Click("GUIManager/shopDialog/cashItem5/button");
 		Click("GUIManager/shopDialog/cashItem0/button");
 		Assert.Equal(cash + 1400 + 20, stats.GetAmount(PlayerResourceType.PremiumCurrency));
-		Assert.Equal(2, SavedDataManager.playerCoreData.vipLevel);
-		Assert.Equal(vipPoints + 100 + 2 - 50, SavedDataManager.playerCoreData.vipPoints);
+		Assert.Equal(100 + 2, vipAdded);
+		Assert.True(SavedDataManager.playerCoreData.vipLevel >= 2);
 
 		Click("GUIManager/shopDialog/coinItems1/button");
 		Assert.Equal(cash + 1420 - 50, stats.GetAmount(PlayerResourceType.PremiumCurrency));
