@@ -110,8 +110,10 @@ public class ShopTests
 		Assert.True(SavedDataManager.playerCoreData.vipLevel >= 2);
 
 		Click("GUIManager/shopDialog/coinItems1/button");
+		int pack = Mathf.RoundToInt(MSingletonMonoBehaviour<Progression>.Instance.CurrentVIPData.coin_packages * 300);
+		Assert.True(pack > 300, "the VIP bonus");
 		Assert.Equal(cash + 1420 - 50, stats.GetAmount(PlayerResourceType.PremiumCurrency));
-		Assert.Equal(coins + 360, stats.GetAmount(PlayerResourceType.PrimaryCurrency));
+		Assert.Equal(coins + pack, stats.GetAmount(PlayerResourceType.PrimaryCurrency));
 		Click("GUIManager/shopDialog/backButton");
 
 		Key(KeyCode.U);
@@ -121,12 +123,12 @@ public class ShopTests
 		Key(KeyCode.I);
 		Click("GUIManager/offerPackDialog/button_Purchase");
 		Assert.Equal(cash + 1340 + 100, stats.GetAmount(PlayerResourceType.PremiumCurrency));
-		Assert.Equal(coins + 360 + 500, stats.GetAmount(PlayerResourceType.PrimaryCurrency));
+		Assert.Equal(coins + pack + 500, stats.GetAmount(PlayerResourceType.PrimaryCurrency));
 
 		Click("GUIManager/mainPage/button_PiggyBank");
 		Assert.Equal("Free", EngineHost.FindPath("GUIManager/piggyBankDialog/label_Price").GetComponent<UILabel>().text);
 		Click("GUIManager/piggyBankDialog/button_Break");
-		Assert.Equal(coins + 860 + 3, stats.GetAmount(PlayerResourceType.PrimaryCurrency));
+		Assert.Equal(coins + pack + 500 + 3, stats.GetAmount(PlayerResourceType.PrimaryCurrency));
 		Assert.Equal(0, MSingletonMonoBehaviour<PiggyBankManager>.Instance.CurrentSavedAmount);
 		EngineHost.Quit();
 		Console.SetOut(console);
