@@ -3,16 +3,16 @@ using Xunit;
 
 public class ShopTests
 {
-	// Drops and collections that take a new player to level 7, where the piggy bank opens; first three coins into the gutter.
-	static string[] SavePigAndReachLevel7()
+	// A player at level 7, where the piggy bank opens, with three coins in the pig: a first session guttering three coins,
+	// then the save of a returning level-7 player.
+	static void SavePigAndReachLevel7(Game game)
 	{
-		var commands = new List<string>();
-		for (int i = 0; i < 3; i++)
-			commands.AddRange(new[] { "tap CoinDropButton", "trigger Coin1005(Clone) DetectorGutter" });
-		for (int i = 0; i < 250; i++)
-			commands.AddRange(new[] { "tap CoinDropButton", "trigger Coin1005(Clone) DetectorCollection" });
-		commands.Add("quit");
-		return commands.ToArray();
+		game.Run("tap CoinDropButton", "trigger Coin1005(Clone) DetectorGutter", "tap CoinDropButton", "trigger Coin1005(Clone) DetectorGutter",
+			"tap CoinDropButton", "trigger Coin1005(Clone) DetectorGutter", "quit");
+		string path = Path.Combine(game.DataPath, "playerprefs.json");
+		var prefs = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(path));
+		prefs["PlayerCoreData::Level"]["Value"] = "7";
+		File.WriteAllText(path, prefs.ToJsonString());
 	}
 
 	// J13: guttered coins are saved in the pig; the dialog shows them and the break price; breaking goes to billing, which
@@ -21,7 +21,7 @@ public class ShopTests
 	public void Piggy_bank_saves_guttered_coins_and_breaking_goes_to_billing()
 	{
 		using var game = new Game();
-		game.Run(SavePigAndReachLevel7());
+		SavePigAndReachLevel7(game);
 		string output = game.Run("click GUIManager/mainPage/button_PiggyBank", "wait 2", "show",
 			"click GUIManager/piggyBankDialog/button_Break", "wait 2", "show", "quit");
 		Assert.Contains("label_SavedCoinAmount:  3", output);
@@ -84,7 +84,7 @@ public class ShopTests
 	public void Paid_purchases_deliver_cash_packs_coin_pack_offer_packs_and_a_free_pig()
 	{
 		using var game = new Game();
-		game.Run(SavePigAndReachLevel7());
+		SavePigAndReachLevel7(game);
 		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", game.DataPath);
 		TextWriter console = Console.Out;
 		var log = new StringWriter();
