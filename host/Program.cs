@@ -58,6 +58,13 @@ public static class Program
 				EngineHost.Step();
 				break;
 			case "tap":
+				// The open popups, pages and tutorial prompts lie over the board: their UI takes the touch.
+				string cover = Cover();
+				if (cover != null)
+				{
+					Console.WriteLine("[host] the board is covered by " + cover);
+					break;
+				}
 				EngineHost.QueueTap(Find(rest));
 				EngineHost.Step();
 				EngineHost.Step();
@@ -109,6 +116,15 @@ public static class Program
 		}
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		EngineHost.Step();
+	}
+
+	static string Cover()
+	{
+		if (GUIPopup.PopupStack.Count > 0)
+			return GUIPopup.PopupStack.Peek().name;
+		if (GUIPage.CurrentPage != null && !(GUIPage.CurrentPage is MainPage))
+			return GUIPage.CurrentPage.name;
+		return TutorialManager.Instance.IsTutorialShowing ? "a tutorial prompt" : null;
 	}
 
 	// The debugger's windows (DebuggerComponent, drawn with IMGUI): "click Debugger/<window path>" opens a window and
