@@ -13,6 +13,13 @@ public class BadgeQuestTests
 		}
 	}
 
+	// The level-up dialog of the level just reached, collected.
+	static readonly string[] CollectLevelUp = { "wait 1", "click GUIManager/levelUpDialog/button_collect", "wait 2" };
+
+	// Level 3 shows the daily-quest tutorial: its button opens the quest page, which is closed.
+	static readonly string[] DismissDailyQuestTutorial =
+		{ "click TutorialManager/DailyQuestTutorial(Clone)/button", "wait 1", "click GUIManager/dailyQuestPage/backButton", "wait 1" };
+
 	// A badge item is named after its prefab, Badge_<Theme>_NN; the spawned piece is random, so all nine are tried.
 	static IEnumerable<string> CollectEgyptBadges()
 	{
@@ -47,11 +54,12 @@ public class BadgeQuestTests
 	public void Badges_spawn_are_collected_into_their_theme_and_can_be_bought()
 	{
 		using var game = new Game();
-		// level 5 opens the level-up, VIP and rate prompts and the coin attack its tutorial: the badge waits until they are closed
-		string first = game.Run(Play(130).Concat(new[]
+		// the debugger's cheat raises the level four times; each level-up dialog is collected (5 cash in all), level 3 shows
+		// the daily-quest tutorial, level 5 the VIP and rate prompts: the badge waits until they are closed
+		string[] levelUp = new[] { "click Debugger/Coin Pusher/Cheat/Increase Level" }.Concat(CollectLevelUp).ToArray();
+		string first = game.Run(levelUp.Concat(levelUp).Concat(DismissDailyQuestTutorial).Concat(levelUp).Concat(levelUp).Concat(new[]
 		{
-			"wait 3", "click GUIManager/levelUpDialog/button_collect", "wait 2", "click GUIManager/vipDialog/backButton",
-			"click GUIManager/ratePrerequisiteDialog/negativeButton", "wait 3", "click TutorialManager/button_Screen", "wait 3", "quit",
+			"click GUIManager/vipDialog/backButton", "click GUIManager/ratePrerequisiteDialog/negativeButton", "wait 3", "quit",
 		}).ToArray());
 		Assert.Contains("Player_level, Level5", first);
 		Assert.Contains("BadgeRate, BadgeSpawn_Egypt, spawn", first);
@@ -113,7 +121,8 @@ public class BadgeQuestTests
 			.Concat(Enumerable.Repeat("tap CoinDropButton", 5))
 			.Concat(Enumerable.Repeat("trigger Coin1005(Clone) DetectorCollection", 5))
 			.Concat(new[] { "wait 2", "click TutorialManager/button_Screen" })
-			.Concat(Play(60)).Append("wait 2").Append("quit").ToArray());
+			.Concat(Play(5)).Concat(CollectLevelUp).Concat(Play(20)).Concat(CollectLevelUp).Concat(DismissDailyQuestTutorial)
+			.Concat(Play(20)).Append("wait 2").Append("quit").ToArray());
 		Assert.Contains("DailyQuest: day 1, quest group 1, 10 quests", first);
 		Assert.Contains("DailyQuest: complete \"Log in to the game\" 1/1", first);
 		Assert.Contains("DailyQuest: complete \"Get a Coin Attack\" 1/1", first);
@@ -155,7 +164,7 @@ public class BadgeQuestTests
 		Assert.Contains("This quest is not complete yet.", second);
 
 		string third = game.Run(new[] { "wait 1", "click GUIManager/welcomeBakcDialog/backButton" }
-			.Concat(Play(45))
+			.Concat(Play(10)).Concat(CollectLevelUp).Concat(Play(35))
 			.Concat(new[]
 			{
 				"click GUIManager/mainPage/button_DailyQuest", "wait 2", "show",

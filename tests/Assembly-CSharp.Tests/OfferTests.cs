@@ -6,9 +6,7 @@ public class OfferTests
 
 	static SavedDataManager.PlayerSave Save(Game game)
 	{
-		var save = SGF.PBSerializer.NDeserialize<SavedDataManager.PlayerSave>(File.ReadAllBytes(Path.Combine(game.DataPath, "PlayerSave.data")));
-		save.OnAfterDeserialize();
-		return save;
+		return SGF.PBSerializer.NDeserialize<SavedDataManager.PlayerSave>(File.ReadAllBytes(Path.Combine(game.DataPath, "PlayerSave.data")));
 	}
 
 	static string Between(string output, string from, string to)

@@ -100,9 +100,11 @@ public class PrizeTests
 	}
 
 	// J11: fifty coins spent (six of them collected back, too few XP for a level-up dialog) bring the mystery box; collected,
-	// it opens its dialog with a reward that a video doubles.
+	// it opens its dialog with a reward that a video doubles. While no video is ready (30 s after one was shown, here the
+	// welcome back's video for coins) the dialog offers the double for 7 cash instead: paid by a returning player with 7
+	// cash, then refused at the next box (less than 7 cash left): the shop opens over the dialog.
 	[Fact]
-	public void Mystery_box_from_spent_coins_gives_a_reward_doubled_by_a_video()
+	public void Mystery_box_from_spent_coins_gives_a_reward_doubled_by_a_video_or_cash()
 	{
 		using var game = new Game();
 		string output = game.Run(Commands(Play(2), Enumerable.Repeat("tap CoinDropButton", 44).ToArray(),
@@ -112,19 +114,42 @@ public class PrizeTests
 		Assert.Contains("[screen] popup mysteryBoxCollectDialog", screens[1]);
 		Assert.Contains("internalShowVideoAds(): rewarded video shown", output);
 		Assert.DoesNotContain("popup mysteryBoxCollectDialog", screens[2]);
+		int walls = 0, showers = 0;
+		AssertDoubled(screens[1], screens[2], 0, ref walls, ref showers);
+		Assert.Equal(walls, Pref(game, "PlayerCoreData::RaiseWallCount"));
+		Assert.Equal(showers, Pref(game, "PlayerCoreData::CoinShowerCount"));
 
-		// The reward is drawn at random from chest 2: coins and cash are checked on the counters, skills in the save.
-		string reward = Regex.Match(screens[1], @"rewardItem/label_Description: (.+)").Groups[1].Value.Trim();
+		SetPrefs(game, ("PlayerCoreData::Primary", 100), ("PlayerCoreData::Premium", 7));
+		string[] spend = Enumerable.Repeat("tap CoinDropButton", 50).Append("trigger MysteryBox(Clone) DetectorCollection").Append("wait 3").ToArray();
+		string cash = game.Run(Commands("wait 1", "click GUIManager/welcomeBakcDialog/button_FreeCoin", "wait 3",
+			"click GUIManager/incentiveRewardDialog/button_Collect", "wait 3",
+			spend, "show", "click GUIManager/mysteryBoxCollectDialog/purchaseButton", "wait 1", "click GUIManager/incentiveRewardDialog/button_Collect", "wait 3", "show",
+			spend, "click GUIManager/mysteryBoxCollectDialog/purchaseButton", "wait 1", "show", "quit"));
+		screens = cash.Split("> show");
+		Assert.Contains("[screen] popup mysteryBoxCollectDialog", screens[1]);
+		Assert.DoesNotContain("popup mysteryBoxCollectDialog", screens[2]);
+		AssertDoubled(screens[1], screens[2], 7, ref walls, ref showers);
+		Assert.Equal(walls, Pref(game, "PlayerCoreData::RaiseWallCount"));
+		Assert.Equal(showers, Pref(game, "PlayerCoreData::CoinShowerCount"));
+		Assert.Equal(1, cash.Split("internalShowVideoAds()").Length - 1);
+		Assert.DoesNotContain("is not shown", cash);
+		// the next box: the shop opens over the dialog, nothing is spent
+		Assert.Contains("[screen] popup mysteryBoxCollectDialog", screens[3]);
+		Assert.Contains("[screen] popup shopDialog", screens[3]);
+		Assert.Equal(Label(screens[2], "widgetPremium/m_label"), Label(screens[3], "widgetPremium/m_label"));
+	}
+
+	// The reward shown in the mystery box dialog, drawn at random from chest 2, paid twice (for the price in cash): coins and
+	// cash are checked on the counters, coin walls and showers counted for the save.
+	static void AssertDoubled(string dialog, string after, int price, ref int walls, ref int showers)
+	{
+		string reward = Regex.Match(dialog, @"rewardItem/label_Description: (.+)").Groups[1].Value.Trim();
 		Match amount = Regex.Match(reward, @"^(\d+) (\w+)");
-		int count = amount.Success ? int.Parse(amount.Groups[1].Value) : 1;
+		int twice = 2 * (amount.Success ? int.Parse(amount.Groups[1].Value) : 1);
 		string name = amount.Success ? amount.Groups[2].Value : reward;
-		if (name.StartsWith("Coins"))
-			Assert.Equal(Label(screens[1], "widgetPrimary/m_label") + 2 * count, Label(screens[2], "widgetPrimary/m_label"));
-		else if (name.StartsWith("Cash"))
-			Assert.Equal(Label(screens[1], "widgetPremium/m_label") + 2 * count, Label(screens[2], "widgetPremium/m_label"));
-		else if (name.StartsWith("Coin Wall"))
-			Assert.Equal(2 * count, Pref(game, "PlayerCoreData::RaiseWallCount"));
-		else if (name.StartsWith("Coin Shower"))
-			Assert.Equal(2 * count, Pref(game, "PlayerCoreData::CoinShowerCount"));
+		Assert.Equal(Label(dialog, "widgetPrimary/m_label") + (name.StartsWith("Coins") ? twice : 0), Label(after, "widgetPrimary/m_label"));
+		Assert.Equal(Label(dialog, "widgetPremium/m_label") - price + (name.StartsWith("Cash") ? twice : 0), Label(after, "widgetPremium/m_label"));
+		walls += name.StartsWith("Coin Wall") ? twice : 0;
+		showers += name.StartsWith("Coin Shower") ? twice : 0;
 	}
 }

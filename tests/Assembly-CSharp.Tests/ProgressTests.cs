@@ -46,9 +46,9 @@ public class ProgressTests
 		return SGF.PBSerializer.NDeserialize<SavedDataManager.PlayerSave>(File.ReadAllBytes(Path.Combine(game.DataPath, "PlayerSave.data")));
 	}
 
-	// J4: XP from coins raises the level at LevelData's thresholds (10, 20, 30, then 45 XP); collecting pays the row's
-	// reward; the VIP points of level 5 raise VIP 0 -> 1 and open the VIP dialog; level 5 opens the rate prompt and
-	// rating goes to Android; the level page shows the level.
+	// J4: XP from coins raises the level at LevelData's thresholds (10, 20, 30, then 45 XP); each level-up dialog is
+	// collected before play goes on, which pays the row's reward; the VIP points of level 5 raise VIP 0 -> 1 and open the
+	// VIP dialog; level 5 opens the rate prompt and rating goes to Android; the level page shows the level.
 	[Fact]
 	public void Levels_up_pay_rewards_raise_vip_and_ask_for_a_rating_at_level_5()
 	{
@@ -57,7 +57,8 @@ public class ProgressTests
 			Collect(10), "wait 1", "show", "click GUIManager/levelUpDialog/button_collect", "wait 2", "show",
 			Collect(20), "wait 1", "click GUIManager/levelUpDialog/button_collect", "wait 2",
 			"click TutorialManager/DailyQuestTutorial(Clone)/button", "wait 1", "click GUIManager/dailyQuestPage/backButton", "wait 1",
-			Collect(75), "wait 1", "show", "click GUIManager/levelUpDialog/button_collect", "wait 2", "show",
+			Collect(30), "wait 1", "click GUIManager/levelUpDialog/button_collect", "wait 2",
+			Collect(45), "wait 1", "show", "click GUIManager/levelUpDialog/button_collect", "wait 2", "show",
 			"click GUIManager/vipDialog/backButton", "click GUIManager/ratePrerequisiteDialog/affirmativeButton", "wait 1",
 			"click GUIManager/rateDialog/button_Confirm", "wait 1", "click GUIManager/mainPage/button_Level", "wait 1", "show", "quit"));
 

@@ -89,6 +89,8 @@ public class ShopTests
 		TextWriter console = Console.Out;
 		var log = new StringWriter();
 		Console.SetOut(log);
+		// the engine keeps the first save folder it was asked for: no other test may have run game code in this process
+		Assert.Equal(game.DataPath, Application.persistentDataPath);
 		Scenes.Register();
 		EngineHost.LoadScene("Loading");
 		for (int i = 0; i < 3000 && EngineHost.CurrentScene != "Main"; i++)

@@ -7,7 +7,8 @@ public class SlotThemeTutorialOptionTests
 {
 	// J18: the slot page is refused below level 6; at level 6 (the level saved in the player's PlayerPrefs, as a returning
 	// player at that level has it) a spin uses the spin, the reels stop on a table result and its win is paid; out of spins,
-	// the video tutorial's video gives one spin, which the next spin uses.
+	// the video tutorial's video gives one spin, which the next spin uses; out of spins again while the next video loads,
+	// the spin is refused.
 	[Fact]
 	public void Slot_opens_at_level_6_and_spins_pay_what_the_reels_show()
 	{
@@ -22,13 +23,18 @@ public class SlotThemeTutorialOptionTests
 			"click TutorialManager/SpinWheelSpinTutorial(Clone)/button", "wait 5", "show",
 			"click TutorialManager/SpinWheelVideoTutorial(Clone)/button", "wait 1", "show",
 			"click GUIManager/incentiveRewardDialog/button_Collect", "wait 2", "show",
+			"click GUIManager/slotMachinePage/button_Spin", "wait 5", "show",
 			"click GUIManager/slotMachinePage/button_Spin", "wait 5", "show", "quit");
 		string[] shows = output.Split("> show").Skip(1).ToArray();
 		Assert.Contains("tutorial SpinWheelSpinTutorial(Clone)", shows[0]);
 		Assert.Equal("1", Label(shows[0], "widgetSlotSpins/m_label"));
 
 		int skills = 0;
-		foreach ((string before, string after) in new[] { (shows[0], shows[1]), (shows[3], shows[4]) })
+		// the last click spins only if the spin before won a spin
+		var spins = new List<(string, string)> { (shows[0], shows[1]), (shows[3], shows[4]) };
+		if (Label(shows[4], "widgetSlotSpins/m_label") == "1")
+			spins.Add((shows[4], shows[5]));
+		foreach ((string before, string after) in spins)
 		{
 			string[] reels = Regex.Matches(after, @"_slotBar\d/.*label_Symbol: (\w+)").Select(m => m.Groups[1].Value).ToArray();
 			Assert.Equal(3, reels.Length);
@@ -46,6 +52,15 @@ public class SlotThemeTutorialOptionTests
 			Assert.Contains("[Android] internalShowVideoAds()", output);
 			Assert.Contains("rewardItemNormal0/label_RewardAmount: 1", shows[2]);
 			Assert.Equal("1", Label(shows[3], "widgetSlotSpins/m_label"));
+			if (Label(shows[4], "widgetSlotSpins/m_label") == null)
+			{
+				// out of spins again while the next video loads: the spin is refused, nothing is spent or paid
+				Assert.Contains("No video is available right now.", shows[4]);
+				Assert.Contains("popup messageDialog", shows[5]);
+				Assert.Equal(Label(shows[4], "widgetPrimary/m_label"), Label(shows[5], "widgetPrimary/m_label"));
+				Assert.Equal(Label(shows[4], "widgetPremium/m_label"), Label(shows[5], "widgetPremium/m_label"));
+				Assert.Equal(1, output.Split("internalShowVideoAds()").Length - 1);
+			}
 		}
 		JsonNode prefs = Prefs(game);
 		Assert.Equal(skills, new[] { "RaiseWallCount", "DropGiantCount", "CoinShowerCount" }.Sum(key => int.Parse((string)prefs["PlayerCoreData::" + key]["Value"])));
@@ -103,7 +118,7 @@ public class SlotThemeTutorialOptionTests
 		commands.AddRange(attack);
 		commands.AddRange(new[] { "show", "click GUIManager/levelUpDialog/button_collect", "wait 2" });
 		commands.AddRange(Enumerable.Repeat("tap CoinDropButton", 80));
-		commands.AddRange(new[] { "wait 2", "tap CoinDropButton", "wait 2", "show", "wait 1", "click TutorialManager/button_Screen", "wait 1", "quit" });
+		commands.AddRange(new[] { "wait 2", "show", "wait 1", "click TutorialManager/button_Screen", "wait 1", "quit" });
 		string output = game.Run(commands.ToArray());
 		string[] shows = output.Split("> show").Skip(1).ToArray();
 
