@@ -1,5 +1,5 @@
 // Scene "Main": what the board's jobs need beyond the filling of references: the lights of the machine's special-coin
-// meter and the icons that fly to the counters (CollectResourcesManager).
+// meter and the icons that fly to the counters (CollectResourcesManager, PerspectiveChestManager).
 using System.Linq;
 using UnityEngine;
 
@@ -13,13 +13,20 @@ public static partial class Scenes
 		Items<MeshRenderer>(special, "progressIndicator", 10);
 		Set(special, "decoration", Enumerable.Range(0, 10).Select(i => Child(special.gameObject, "decoration" + i)).ToArray());
 
-		// The icons that spread out and fly to a counter, one kind a resource (an icon sprite under a root).
+		// The icons that spread out and fly to a counter, one kind a resource (an icon sprite under a root); the 3D chest's
+		// coins and cash fly the same way.
 		CollectResourcesManager collect = Object.FindObjectOfType<CollectResourcesManager>();
 		foreach (string config in new[] { "coinConfig", "cashConfig", "raiseWallConfig", "coinShowerConfig", "dropGiantConfig", "spinWheelConfig", "dashPointConfig", "xpConfig" })
-		{
-			GameObject icon = EngineHost.CreatePrefab("Collect" + config.Replace("Config", ""));
-			Child(icon, "icon").AddComponent<UISprite>();
-			Set(collect, config, new CollectConfig { Prefab = icon, minSpreadOutRotation = new Vector3(0f, 0f, -30f), maxSpreadOutRotation = new Vector3(0f, 0f, 30f) });
-		}
+			Set(collect, config, FlyingIcons("Collect" + config.Replace("Config", "")));
+		PerspectiveChestManager chest = Object.FindObjectOfType<PerspectiveChestManager>();
+		Set(chest, "coinConfig", FlyingIcons("ChestCoin"));
+		Set(chest, "cashConfig", FlyingIcons("ChestCash"));
+	}
+
+	static CollectConfig FlyingIcons(string name)
+	{
+		GameObject icon = EngineHost.CreatePrefab(name);
+		Child(icon, "icon").AddComponent<UISprite>();
+		return new CollectConfig { Prefab = icon, minSpreadOutRotation = new Vector3(0f, 0f, -30f), maxSpreadOutRotation = new Vector3(0f, 0f, 30f) };
 	}
 }
