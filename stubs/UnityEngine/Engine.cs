@@ -218,15 +218,6 @@ namespace UnityEngine
             return received;
         }
 
-        internal static bool Broadcast(GameObject go, string name, object arg)
-        {
-            if (!go.activeInHierarchy) return false;
-            bool received = SendMessageTo(go, name, arg);
-            foreach (Transform child in go.transform.m_Children.ToArray())
-                received |= Broadcast(child.gameObject, name, arg);
-            return received;
-        }
-
         // Sends a message to every behaviour of every active scene object (OnApplicationPause, OnApplicationQuit...).
         internal static void SendToAll(string name, object arg, bool hasArg)
         {
