@@ -22,9 +22,9 @@ public static partial class Scenes
 		("m_slot_spin_coin_prefab", "1016", "Slots", "Slots"),
 		("m_gift_coin_prefab", "1007", "Gift", "Orange"),
 		("m_instant_boost_speed_dozer_prefab", "1012", "Speed", "Speed"),
-		("m_instant_boost_giant_coin_shower_prefab", "1027", "GiantShower", "GiantShower"),
+		("m_instant_boost_giant_coin_shower_prefab", "1002", "GiantShower", "GiantShower"),
 		("m_instant_boost_mega_push_with_coin_wave_prefab", "1026", "MegaPush", "MegaPush"),
-		("m_instant_boost_jackpot_sequence_prefab", "1028", "Jackpot", "Jackpot"),
+		("m_instant_boost_jackpot_sequence_prefab", "1006", "Jackpot", "Jackpot"),
 		("m_reward_tower_prefab", "1017", "Tower", "Tower"),
 	};
 

@@ -58,8 +58,8 @@ public class SkillTests
 		}, ("Level", 10), ("Premium", 15));
 
 		string first = game.Run("wait 2", CloseWelcomeBack, "wait 1", "show",
-			"trigger Coin1028(Clone) DetectorCollection", "wait 1.5", "trigger Coin1026(Clone) DetectorCollection", "wait 1.5",
-			"trigger Coin1027(Clone) DetectorCollection", "wait 1.5", "trigger Coin1017(Clone) DetectorCollection",
+			"trigger Coin1006(Clone) DetectorCollection", "wait 1.5", "trigger Coin1026(Clone) DetectorCollection", "wait 1.5",
+			"trigger Coin1002(Clone) DetectorCollection", "wait 1.5", "trigger Coin1017(Clone) DetectorCollection",
 			"trigger Coin1012(Clone) DetectorCollection", "trigger Coin1005(Clone) DetectorGutter",
 			"click GUIManager/mainPage/activeBoostButton",
 			"click GUIManager/activeBoostDialog/grid/guiTimedBoostTemplate(Clone)/button_Purchase", "wait 0.5", "show", "quit");
@@ -77,6 +77,24 @@ public class SkillTests
 		Assert.DoesNotContain("no object Coin1001(Clone)", second);
 		Assert.Empty(ReadSave(game).pendingCommands ?? new List<int>());
 		Assert.Equal("3", Prefs(game, "CoinTowerState"));
+	}
+
+	// J18/J10: the slot's jackpot pays jackpot coins (1006) into the pending rewards: on the next start they drop on the
+	// board, and one collected runs the jackpot sequence.
+	[Fact]
+	public void Slot_jackpot_coins_drop_from_the_pending_rewards_and_run_the_jackpot()
+	{
+		using var game = new Game();
+		game.Run("quit");
+		EditSave(game, save => { save.PlayerPrevLevelXp = 1000; save.pendingRewardCoin = new Dictionary<string, int> { ["1006"] = 2 }; });
+
+		string output = game.Run("wait 2", CloseWelcomeBack, "wait 3", "trigger Coin1006(Clone) DetectorCollection", "wait 3",
+			"trigger Coin1006(Clone) DetectorCollection", "quit");
+		Assert.DoesNotContain("Exception", output);
+		Assert.DoesNotContain("no object", output);
+		Assert.Empty(ReadSave(game).pendingRewardCoin ?? new Dictionary<string, int>());
+		// The first jackpot has run its overlay and started; the second waits for it.
+		Assert.Equal(new[] { 0 }, ReadSave(game).pendingCommands);
 	}
 
 	// J7: 330 shake points pay for a small shake (325); the next press is refused; a coin into the gutter adds a point.

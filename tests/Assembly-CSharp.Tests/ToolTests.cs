@@ -3,18 +3,23 @@ using Xunit;
 
 public class ToolTests
 {
-	// J26: the debugger's windows: the statistics count the play, a cheat acts on the game, an unknown row is refused.
+	// J26: the debugger's windows: the statistics count the play, a cheat acts on the game, the special-coin rows drop
+	// their coins (tower 1017, giant coin shower 1002, jackpot 1006), an unknown row is refused.
 	[Fact]
 	public void Debugger_windows_count_play_and_cheats_act()
 	{
 		using var game = new Game();
 		string output = game.Run("tap CoinDropButton", "wait 1", "trigger Coin1005(Clone) DetectorCollection", "wait 1",
 			"click Debugger/Coin Pusher/Player Behaviour", "click Debugger/Coin Pusher/Cheat/Clear Currency", "show",
+			"click Debugger/Coin Pusher/Cheat/Coin Tower", "click Debugger/Coin Pusher/Cheat/Giant Coin Shower",
+			"click Debugger/Coin Pusher/Cheat/Jackport", "wait 1", "trigger Coin1017(Clone) DetectorGutter",
+			"trigger Coin1002(Clone) DetectorGutter", "trigger Coin1006(Clone) DetectorGutter",
 			"click Debugger/Coin Pusher/Cheat/Nope", "quit");
 		Assert.Contains("[debugger] 投币数量：1", output);
 		Assert.Contains("[debugger] 金币收集数量：1", output);
 		Assert.Contains("widgetPrimary/m_label: 0", output);
 		Assert.Contains("[host] no row Debugger/Coin Pusher/Cheat/Nope", output);
+		Assert.DoesNotContain("no object", output);
 	}
 
 	// J27: TestTest's keys open the Doodle dialogs; today's daily bonus pays once and the dialog closes; Escape dismisses.
