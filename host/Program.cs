@@ -1,10 +1,13 @@
 // The host: plays Unity's part for the game's scripts. It holds the build's scene list (Scenes.cs), starts the engine
-// stand-in on scene "Loading", runs the frames and reads typed commands, one a line, from standard input.
+// stand-in on scene "Loading" (or on the scene named by the first argument: `-- Test`), runs the frames and reads typed
+// commands, one a line, from standard input.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 public static class Program
@@ -13,8 +16,8 @@ public static class Program
 	{
 		Console.OutputEncoding = Encoding.UTF8;
 		Scenes.Register();
-		EngineHost.LoadScene("Loading");
-		StartUp();
+		EngineHost.LoadScene(args.Length > 0 ? args[0] : "Loading");
+		StartUp(args.Length > 0 ? args[0] : "Main");
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -35,10 +38,10 @@ public static class Program
 			EngineHost.Quit();
 	}
 
-	// Frames until the Main scene is loaded and its start-up has run (the loading bar, the welcome back).
-	static void StartUp()
+	// Frames until the scene is loaded and its start-up has run (the loading bar, the welcome back).
+	static void StartUp(string scene)
 	{
-		for (int i = 0; i < 3000 && EngineHost.CurrentScene != "Main"; i++)
+		for (int i = 0; i < 3000 && EngineHost.CurrentScene != scene; i++)
 			EngineHost.Step();
 		EngineHost.Run(3f);
 		Console.WriteLine("[host] scene " + EngineHost.CurrentScene + " ready");
@@ -91,12 +94,16 @@ public static class Program
 		}
 	}
 
-	// The object at that path, or the first active one whose path ends so (the oldest coin of a kind, the first day).
+	// The object at that path, or the first active one whose path ends so (the oldest coin of a kind, the first day);
+	// "PATH[N]" the N-th of them (the N-th day).
 	static GameObject Find(string path)
 	{
-		GameObject go = EngineHost.FindPath(path);
+		Match nth = Regex.Match(path, @"^(.+)\[(\d+)\]$");
+		int skip = nth.Success ? int.Parse(nth.Groups[2].Value) - 1 : 0;
+		path = nth.Success ? nth.Groups[1].Value : path;
+		GameObject go = skip == 0 ? EngineHost.FindPath(path) : null;
 		if (go == null || !go.activeInHierarchy)
-			go = EngineHost.AllSceneObjects().FirstOrDefault(o => o.activeInHierarchy && ("/" + PathOf(o.transform, null)).EndsWith("/" + path)) ?? go;
+			go = EngineHost.AllSceneObjects().Where(o => o.activeInHierarchy && ("/" + PathOf(o.transform, null)).EndsWith("/" + path)).Skip(skip).FirstOrDefault() ?? go;
 		if (go == null)
 			throw new ArgumentException("no object " + path);
 		return go;
@@ -106,7 +113,7 @@ public static class Program
 	// (UIButton runs its onClick delegates, UIEventListener its onClick).
 	static void Click(string path)
 	{
-		if (EngineHost.FindPath(path) == null && ClickDebugger(path))
+		if (EngineHost.FindPath(path) == null && (ClickDebugger(path) || ClickGUI(path)))
 			return;
 		GameObject go = Find(path);
 		if (!go.activeInHierarchy)
@@ -116,6 +123,25 @@ public static class Program
 		}
 		go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		EngineHost.Step();
+	}
+
+	// An IMGUI button that a behaviour's OnGUI draws (TestPlatform's): "click OBJECT/BUTTON TEXT" runs the object's OnGUI
+	// with that button pressed.
+	static bool ClickGUI(string path)
+	{
+		int cut = path.LastIndexOf('/');
+		GameObject go = cut > 0 ? EngineHost.FindPath(path.Substring(0, cut)) : null;
+		if (go == null || !go.GetComponents<MonoBehaviour>().Any(b => b.GetType().GetMethod("OnGUI", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null))
+			return false;
+		GUILayout.PressNext(path.Substring(cut + 1));
+		go.SendMessage("OnGUI");
+		if (GUILayout.PressPending)
+		{
+			GUILayout.PressNext(null);
+			throw new ArgumentException("no button " + path);
+		}
+		EngineHost.Step();
+		return true;
 	}
 
 	static string Cover()
@@ -164,7 +190,8 @@ public static class Program
 			shown.Add(GUIPage.CurrentPage);
 		shown.AddRange(GUIPopup.PopupStack.Reverse().Where(p => p != null));
 		shown.AddRange(UnityEngine.Object.FindObjectsOfType<Doodle.UIWindowBase>());
-		shown.AddRange(TutorialManager.Instance.GetComponentsInChildren<TutorialPrompt>());
+		if (TutorialManager.Instance != null)
+			shown.AddRange(TutorialManager.Instance.GetComponentsInChildren<TutorialPrompt>());
 		foreach (MonoBehaviour window in shown.Distinct())
 		{
 			Console.WriteLine("[screen] " + (window is GUIPage ? "page " : window is TutorialPrompt ? "tutorial " : "popup ") + window.name);

@@ -18,6 +18,10 @@ namespace UnityEngine
         public static float VideoLoadSeconds = 30f;
         float m_VideoReadyTime;
 
+        // The activity shows a fake loading screen at its start for this long (seconds): internalGetTimeLeft answers its
+        // time left (ms), below 0 once it is over.
+        const float FakeLoadingSeconds = 2f;
+
         internal static readonly AndroidActivityStandIn Current = new AndroidActivityStandIn();
 
         // The activity keeps the notification setting in the app's storage (here beside the PlayerPrefs), across restarts.
@@ -63,7 +67,7 @@ namespace UnityEngine
                 case "internalGetServerTime":
                     return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
                 case "internalGetTimeLeft":
-                    return 0L;
+                    return (long)((FakeLoadingSeconds - Time.realtimeSinceStartup) * 1000);
                 case "internalGetABTestType":
                     return 0;
                 case "getModel":

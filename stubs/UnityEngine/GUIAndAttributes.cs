@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's IMGUI (nothing drawn: calls answer defaults) and its script attributes: engine not available here.
+// Stand-in for the Unity engine's IMGUI (nothing drawn: calls answer defaults; buttons pressed by the host) and its script attributes: engine not available here.
 using System;
 
 namespace UnityEngine
@@ -201,7 +201,7 @@ namespace UnityEngine
         public static bool changed { get; set; }
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
-        public static bool Button(Rect position, string text) { return false; }
+        public static bool Button(Rect position, string text) { return GUILayout.PressedButton(text); }
         public static bool Button(Rect position, string text, GUIStyle style) { return false; }
         public static bool Button(Rect position, Texture image) { return false; }
         public static bool Button(Rect position, GUIContent content) { return false; }
@@ -256,6 +256,14 @@ namespace UnityEngine
         public static void PressNext(string rowOrButton) { s_PendingPress = rowOrButton; }
 
         public static bool PressPending { get { return s_PendingPress != null; } }
+
+        // A button that OnGUI draws at a position (GUI.Button): pressed by its text only.
+        internal static bool PressedButton(string text)
+        {
+            if (s_PendingPress == null || s_PendingPress != text) return false;
+            s_PendingPress = null;
+            return true;
+        }
 
         static bool Pressed(string text)
         {

@@ -5,6 +5,9 @@ public sealed class Game : IDisposable
 {
 	public string DataPath { get; } = Path.Combine(Path.GetTempPath(), "coinpusher-" + Guid.NewGuid().ToString("N"));
 
+	// The scene the host starts on instead of "Loading" (`dotnet run --project host -- Test`).
+	public string Scene { get; init; }
+
 	static string HostDll
 	{
 		get
@@ -20,7 +23,7 @@ public sealed class Game : IDisposable
 	// Runs one session of the game on these commands and gives back all it printed.
 	public string Run(params string[] commands)
 	{
-		var start = new ProcessStartInfo("dotnet", "\"" + HostDll + "\"")
+		var start = new ProcessStartInfo("dotnet", "\"" + HostDll + "\" " + Scene)
 		{
 			RedirectStandardInput = true,
 			RedirectStandardOutput = true,

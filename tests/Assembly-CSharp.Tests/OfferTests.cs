@@ -78,8 +78,8 @@ public class OfferTests
 		Assert.Equal(2, save.get_int("Incentivized::SkillToast::FrequencyCapTimesShown"));
 	}
 
-	// J23: Escape on the main page opens the exit dialog, and on a popup closes it; with fewer than 5 coins and no video
-	// for 180 s the exit dialog gives 10 free coins; its yes quits the game.
+	// J23: Escape on the main page opens the exit dialog (only the game's), and on a popup closes it; with fewer than 5
+	// coins and no video for 180 s the exit dialog gives 10 free coins; its yes quits the game.
 	[Fact]
 	public void Escape_opens_the_exit_dialog_or_free_coins_with_few_coins_and_closes_popups()
 	{
@@ -91,6 +91,7 @@ public class OfferTests
 		string[] screens = output.Split("> show");
 		Assert.Contains("[screen] popup exitDialog", screens[1]);
 		Assert.DoesNotContain("[screen] popup exitDialog", screens[2]);
+		Assert.DoesNotContain("dialogExit", output);
 		Assert.Contains("widgetPrimary/m_label: 3", screens[3]);
 		Assert.Contains("btn_FreeCoin/label_freeCoinAmount: 10", screens[3]);
 		Assert.DoesNotContain("btn_FreeCoinVideo", screens[3]);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
 using Xunit;
 
 public class ToolTests
@@ -17,19 +18,29 @@ public class ToolTests
 		Assert.Contains("[host] no row Debugger/Coin Pusher/Cheat/Nope", output);
 	}
 
-	// J27: TestTest's keys open the Doodle dialogs; today's daily bonus pays once and the dialog closes; Escape dismisses.
+	// J27: in scene "Test" TestTest opens the daily bonus after the fake loading: today's day pays once, a second press
+	// that day pays nothing; a day later day 1 is refused and day 2 pays. R opens the rate dialog, Escape closes it, and
+	// with no window open shows the exit dialog.
 	[Fact]
-	public void Doodle_daily_bonus_pays_the_days_reward_once()
+	public void Doodle_daily_bonus_pays_each_days_reward_once()
 	{
-		using var game = new Game();
-		string output = game.Run("key D", "wait 1", "show", "click dialogDailyBonus/itemRoot/bonusItemPrefab(Clone)", "wait 1",
-			"key D", "wait 1", "key Escape", "wait 1", "key R", "wait 1", "show", "quit");
-		Assert.Contains("itemRoot/bonusItemPrefab(Clone)/day/Label: DAY  1", output);
-		Assert.Contains("---bonus dialog init: 0", output);
-		Assert.Contains("---bonus dialog init: -1", output);
-		Assert.Contains("[screen] popup dialogRate", output);
-		string prefs = File.ReadAllText(Path.Combine(game.DataPath, "playerprefs.json"));
-		Assert.Matches("\"UserCoins\": \\{\\s*\"Type\": \"int\",\\s*\"Value\": \"100\"", prefs);
+		using var game = new Game { Scene = "Test" };
+		string output = game.Run("show", "click bonusItemPrefab(Clone)", "wait 1", "key D", "wait 1", "click bonusItemPrefab(Clone)", "wait 1",
+			"key R", "wait 1", "show", "key Escape", "wait 1", "show", "key Escape", "wait 1", "show", "quit");
+		string[] screens = output.Split("> show");
+		Assert.Contains("[screen]   itemRoot/bonusItemPrefab(Clone)/day/Label: DAY  1", screens[1]);
+		Assert.Contains("---bonus dialog init: -1", screens[1]);
+		Assert.Contains("[screen] popup dialogRate", screens[2]);
+		Assert.DoesNotContain("[screen] popup", screens[3]);
+		Assert.Contains("[screen] popup dialogExit", screens[4]);
+		string path = Path.Combine(game.DataPath, "playerprefs.json");
+		JsonNode prefs = JsonNode.Parse(File.ReadAllText(path));
+		Assert.Equal("100", (string)prefs["UserCoins"]["Value"]);
+
+		prefs["BonusTime"]["Value"] = (long.Parse((string)prefs["BonusTime"]["Value"]) - 24 * 3600).ToString();
+		File.WriteAllText(path, prefs.ToJsonString());
+		game.Run("click bonusItemPrefab(Clone)[1]", "wait 1", "key D", "wait 1", "click bonusItemPrefab(Clone)[2]", "wait 1", "quit");
+		Assert.Equal("225", (string)JsonNode.Parse(File.ReadAllText(path))["UserCoins"]["Value"]);
 	}
 
 	// J28: the prize-quest config is kept in the save through protobuf as the save sets it out.
@@ -48,5 +59,21 @@ public class ToolTests
 		Assert.Equal(save.prizeQuestConfig[0].ToString(), config.ToString());
 		Assert.Equal(PrizeQuestState.Delivering, config.currentState);
 		Assert.Equal(("2003", 638000000000000000L, 3600, 2, 638000000100000000L), (config.iconID, config.questStartTime, config.duration, config.index, config.deliveryStartTime));
+	}
+
+	// J29: TestPlatform's buttons in scene "Test" reach the ad platform: banner shown and hidden, an interstitial, a rewarded
+	// video whose callback arrives; a button the panel does not draw is refused.
+	[Fact]
+	public void Ad_test_panel_buttons_reach_the_ad_platform()
+	{
+		using var game = new Game { Scene = "Test" };
+		string output = game.Run("click TestPlatform/Show BannerAds", "click TestPlatform/Hide BannerAds", "click TestPlatform/Show FulllScreenAds",
+			"click TestPlatform/Show VideoAds", "wait 1", "click TestPlatform/Show Nope", "quit");
+		string panel = output.Substring(output.IndexOf("> click"));
+		Assert.Contains("[Android] internalShowAdsBanner()", panel);
+		Assert.Contains("[Android] internalHideAdsBanner()", panel);
+		Assert.Contains("internalShowAdsInterstitial(): interstitial shown and closed", panel);
+		Assert.Contains("Platform Video Ads [Closed] CallBack", panel);
+		Assert.Contains("[host] no button TestPlatform/Show Nope", panel);
 	}
 }
