@@ -112,7 +112,7 @@ public class BadgeQuestTests
 
 	// J12: the day's quests come from QuestData group 1; play advances them (drops, coins, a coin attack, a video); a
 	// completed quest's chest is claimed once, its dash points count, its advance stage follows; an unfinished quest
-	// refuses; the progress survives restarts; enough dash points open the first dash chest.
+	// refuses; the progress survives restarts; the middle dash chest opens at 75 of the page's 150 dash points.
 	[Fact]
 	public void Daily_quests_advance_with_play_and_their_chests_fill_the_dash_points()
 	{
@@ -174,18 +174,24 @@ public class BadgeQuestTests
 			.Concat(new[]
 			{
 				"click GUIManager/mainPage/button_DailyQuest", "wait 2", "show",
-				"click GUIManager/dailyQuestPage/dashPointItem/button_ChestEnd", "wait 1",
+				"click GUIManager/dailyQuestPage/dashPointItem/button_ChestMid", "wait 1",
+				"click Debugger/Coin Pusher/Cheat/增加80点DailyDashPoint", "wait 1",
+				"click GUIManager/dailyQuestPage/dashPointItem/button_ChestEnd", "wait 1", "show",
 				"click GUIManager/dailyQuestPage/dashPointItem/button_ChestMid", "wait 2",
 			})
 			.Concat(OpenChest()).Append("show").Append("quit").ToArray());
 		screens = third.Split("[screen] page: ");
 		Assert.Contains("questItemTemplate(Clone)/label_QuestProgress: 60/60", screens[1]);
-		// the advance chest paid 20: 40 dash points reach the first stage (30), not the second (80)
+		// the advance chest paid 20: 40 dash points are short of the middle chest (75 of the page's 150)
 		Assert.Contains("widgetDashPoint/m_label: 40/150", screens[2]);
-		Assert.Contains("dashPointItem/label_FirstStageTarget: 30", screens[2]);
+		Assert.Contains("dashPointItem/label_FirstStageTarget: 75", screens[2]);
+		Assert.Contains("dashPointItem/label_SecondStageTarget: 150", screens[2]);
 		int coins = Number(screens[2], "widgetPrimary/m_label"), cash = Number(screens[2], "widgetPremium/m_label");
-		// the first dash chest (DashPointData 1: chest 71) pays 100 coins and 3 cash; the second stays shut
-		Assert.Equal(coins + 100, Number(screens[3], "widgetPrimary/m_label"));
-		Assert.Equal(cash + 3, Number(screens[3], "widgetPremium/m_label"));
+		Assert.StartsWith("dailyQuestPage", screens[3]);
+		Assert.DoesNotContain("popup chestReawrdDialog", screens[3]);
+		// 120 reach the middle chest (DashPointData 1: chest 71), which pays 100 coins and 3 cash; the end chest stays shut
+		Assert.Contains("widgetDashPoint/m_label: 120/150", screens[3]);
+		Assert.Equal(coins + 100, Number(screens[4], "widgetPrimary/m_label"));
+		Assert.Equal(cash + 3, Number(screens[4], "widgetPremium/m_label"));
 	}
 }

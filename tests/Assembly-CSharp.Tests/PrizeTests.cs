@@ -102,7 +102,8 @@ public class PrizeTests
 	// J11: fifty coins spent (six of them collected back, too few XP for a level-up dialog) bring the mystery box; collected,
 	// it opens its dialog with a reward that a video doubles. While no video is ready (30 s after one was shown, here the
 	// welcome back's video for coins) the dialog offers the double for 7 cash instead: paid by a returning player with 7
-	// cash, then refused at the next box (less than 7 cash left): the shop opens over the dialog.
+	// cash, then refused at the next box (less than 7 cash left): the shop opens over the dialog. That third box of the day
+	// reaches the limit: no box comes on the next start.
 	[Fact]
 	public void Mystery_box_from_spent_coins_gives_a_reward_doubled_by_a_video_or_cash()
 	{
@@ -137,6 +138,11 @@ public class PrizeTests
 		Assert.Contains("[screen] popup mysteryBoxCollectDialog", screens[3]);
 		Assert.Contains("[screen] popup shopDialog", screens[3]);
 		Assert.Equal(Label(screens[2], "widgetPremium/m_label"), Label(screens[3], "widgetPremium/m_label"));
+
+		// three boxes collected today reach the day's limit: the next start spends as many coins, and no box comes
+		SetPrefs(game, ("PlayerCoreData::Primary", 100));
+		string capped = game.Run(Commands("wait 1", "click GUIManager/welcomeBakcDialog/backButton", "wait 1", spend, "quit"));
+		Assert.Contains("[host] no object MysteryBox(Clone)", capped);
 	}
 
 	// The reward shown in the mystery box dialog, drawn at random from chest 2, paid twice (for the price in cash): coins and

@@ -132,6 +132,7 @@ public class MysteryBoxManager : Module<MysteryBoxManager>
         }
 
         IsMysteryBoxAnimating = true;
+        m_rewards_collected_count++;
         
         Active.activate_all_activators(item, Active.TriggerType.OnCollection);
         ItemStorage.Instance.remove_item_collectable(item);
