@@ -1,5 +1,5 @@
 // Scene "Main": what the board's jobs need beyond the filling of references: the lights of the machine's special-coin
-// meter and the icons that fly to the counters (CollectResourcesManager, PerspectiveChestManager).
+// meter and the icons that fly to the counters (CollectResourcesManager, PerspectiveChestManager, FlyoffManager).
 using System.Linq;
 using UnityEngine;
 
@@ -21,6 +21,15 @@ public static partial class Scenes
 		PerspectiveChestManager chest = Object.FindObjectOfType<PerspectiveChestManager>();
 		Set(chest, "coinConfig", FlyingIcons("ChestCoin"));
 		Set(chest, "cashConfig", FlyingIcons("ChestCash"));
+
+		// The flyoffs that carry a dialog's rewards to its counters: a prefab a resource, and how many fly at once.
+		FlyoffManager flyoffs = Object.FindObjectOfType<FlyoffManager>();
+		foreach (string name in new[] { "PremiumCurrency", "PrimaryCurrency", "WheelToken", "GiantCoin", "DashPoint", "CoinWall", "CoinShower", "XP" })
+			Set(flyoffs, "flyOff" + name, new ResourceID { ID = "Flyoff/" + name });
+		Set(flyoffs, "m_spawn_delay", 0.1f);
+		Set(flyoffs, "m_count_max", 10);
+		Set(flyoffs, "m_total_resource_max", 30);
+		Set(flyoffs, "m_global_max", 40);
 	}
 
 	static CollectConfig FlyingIcons(string name)

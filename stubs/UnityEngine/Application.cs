@@ -267,7 +267,7 @@ namespace UnityEngine
         // The stand-in's prefab text format: each line "ComponentType, ComponentType" (root) or
         // "child/path: ComponentType, ..." (a child); '#' starts a comment line. A line
         // "[child/path:] ComponentType.field = value" sets a serialized value ("GameObject.layer = 9" the layer;
-        // "ComponentType[1].field" the second component of that type).
+        // "ComponentType[1].field" the second component of that type; a Vector3[] as "(x, y, z); (x, y, z)").
         static GameObject BuildPrefab(string name, string[] lines)
         {
             GameObject root = Engine.NewAsset(name);
@@ -334,10 +334,17 @@ namespace UnityEngine
                     field = ft.GetField(fieldName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
                 if (c == null || field == null) { Debug.LogError("Prefab " + name + ": cannot set " + member); continue; }
                 Type vt = field.FieldType;
+                if (vt == typeof(Vector3[])) { field.SetValue(c, Array.ConvertAll(value.Split(';'), ParseVector3)); continue; }
                 field.SetValue(c, vt == typeof(string) ? value : vt.IsEnum ? Enum.Parse(vt, value) : Convert.ChangeType(value, vt, System.Globalization.CultureInfo.InvariantCulture));
             }
             Engine.FillTree(root, 1, new HashSet<Component>());
             return root;
+        }
+
+        static Vector3 ParseVector3(string text)
+        {
+            float[] v = Array.ConvertAll(text.Trim().Trim('(', ')').Split(','), x => float.Parse(x, CultureInfo.InvariantCulture));
+            return new Vector3(v[0], v[1], v[2]);
         }
 
         static Type FindType(string name)

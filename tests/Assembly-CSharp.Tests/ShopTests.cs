@@ -79,7 +79,7 @@ public class ShopTests
 	// J13-J15 paid: with the billing stand-in set to pay (this test's own call), the game runs in this process on a save at
 	// level 7 with 3 coins in the pig. Cash packs deliver cash and VIP points (enough for VIP 2);
 	// a coin pack is bought with cash at the VIP bonus; the skill pack is bought with cash; the welcome pack is delivered; the
-	// pig breaks free at VIP 2.
+	// pig breaks free at VIP 2, its rewards fly off and the dialog closes by Escape and its back button.
 	[Fact]
 	public void Paid_purchases_deliver_cash_packs_coin_pack_offer_packs_and_a_free_pig()
 	{
@@ -101,6 +101,7 @@ public class ShopTests
 		int coins = stats.GetAmount(PlayerResourceType.PrimaryCurrency);
 		int cash = stats.GetAmount(PlayerResourceType.PremiumCurrency);
 		int walls = stats.GetAmount(PlayerResourceType.RaiseWallCount);
+		int showers = stats.GetAmount(PlayerResourceType.CoinShowerCount);
 		int vipAdded = 0;
 		PlayerStats.on_player_resource_changed_event += (type, delta, reason) => vipAdded += type == PlayerResourceType.VIPPoints ? delta : 0;
 
@@ -132,6 +133,15 @@ public class ShopTests
 		Click("GUIManager/piggyBankDialog/button_Break");
 		Assert.Equal(coins + pack + 500 + 3, stats.GetAmount(PlayerResourceType.PrimaryCurrency));
 		Assert.Equal(0, MSingletonMonoBehaviour<PiggyBankManager>.Instance.CurrentSavedAmount);
+		// its flyoffs end: the pig's wall and shower are given, nothing is left pending for the next start, the dialog unlocks
+		Assert.Equal(walls + 3 + 1, stats.GetAmount(PlayerResourceType.RaiseWallCount));
+		Assert.Equal(showers + 3 + 1, stats.GetAmount(PlayerResourceType.CoinShowerCount));
+		Assert.Empty(SavedDataManager.playerSave.pendingRewardPlayerResource);
+		Key(KeyCode.Escape);
+		Assert.DoesNotContain(GUIManager.PiggyBankDialog, GUIPopup.PopupStack);
+		Click("GUIManager/mainPage/button_PiggyBank");
+		Click("GUIManager/piggyBankDialog/backButton");
+		Assert.DoesNotContain(GUIManager.PiggyBankDialog, GUIPopup.PopupStack);
 		EngineHost.Quit();
 		Console.SetOut(console);
 		Assert.Contains("[Android] billing sku=cash_9999: paid", log.ToString());
