@@ -70,7 +70,7 @@ public static partial class Scenes
 			Set(timer, "bonusTests", timer.GetComponentsInChildren<BonusTest>(true));
 		foreach (BonusTest test in machine.GetComponentsInChildren<BonusTest>(true))
 		{
-			Set(test, "m_identifier", Get<BonusTestType>(test, "bonusTestType").ToString());
+			Set(test, "m_identifier", OfferId(Get<BonusTestType>(test, "bonusTestType")));
 			Set(test, "m_wait_for_purchased", false);
 		}
 		// Trigger volumes by the side gutters (coin walls offer) and by the plow (coin shower offer).
@@ -94,7 +94,7 @@ public static partial class Scenes
 		var buttons = new List<BonusItemSlideInButton>();
 		foreach (var offer in SlideIns)
 		{
-			string id = offer.type.ToString();
+			string id = OfferId(offer.type);
 			Transform side = placements[id] == BonusToastPlacement.Left ? Get<Transform>(main, "leftBonusButtons") : Get<Transform>(main, "rightBonusButton");
 			buttons.Add(SlideIn(side.gameObject, offer.type, placements[id], offer.text, main.SkillButtonManager));
 		}
@@ -103,7 +103,7 @@ public static partial class Scenes
 
 	static BonusItemSlideInButton SlideIn(GameObject side, BonusTestType type, BonusToastPlacement placement, string text, SkillButtonManager skills)
 	{
-		string id = type.ToString();
+		string id = OfferId(type);
 		GameObject go = Child(side, id);
 		GameObject toast = Child(go, "m_button");
 		TweenPosition slide = toast.AddComponent<TweenPosition>();
@@ -134,6 +134,13 @@ public static partial class Scenes
 		}
 		EngineHost.Fill(toast);
 		return button;
+	}
+
+	// An offer's identifier, by which the game shows and hides it: its type's name without the underscore ("FreeCoinsShop",
+	// "PiggyBank", as ShopDialog and PiggyBankManager hide them).
+	static string OfferId(BonusTestType type)
+	{
+		return type.ToString().Replace("_", "");
 	}
 
 	static ItemCollisionTracker ItemTracker(Machine machine, string name)

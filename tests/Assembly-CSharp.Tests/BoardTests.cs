@@ -15,10 +15,11 @@ public class BoardTests
 		Assert.Contains("label_CoinIncrement: +1", output);
 	}
 
-	// J2: with every coin spent a tap drops nothing and opens the not-enough-coin dialog; its shop button opens the
-	// shop, its video button pays the video reward. While the next video loads (30 s) the dialog offers free coins
-	// instead (DetainmentData up to level 5: 10), paid only by their button, not on closing; above level 15 (no row) it
-	// offers the welcome pack, whose purchase billing refuses: the dialog stays, nothing is paid.
+	// J2: with every coin spent a tap drops nothing and opens the not-enough-coin dialog, which offers coins for a video;
+	// its shop button opens the shop. While the next video loads (30 s, here after the shop's free cash) the dialog offers
+	// free coins instead (DetainmentData up to level 5: 10), paid only by their button, not on closing. Above level 15 (no
+	// row) its video pays 20; while that video placement cools down it offers the welcome pack, whose purchase billing
+	// refuses: the dialog stays, nothing is paid.
 	[Fact]
 	public void Out_of_coins_opens_the_dialog_whose_shop_video_free_coins_and_welcome_pack_buttons_work()
 	{
@@ -27,12 +28,8 @@ public class BoardTests
 		{
 			"wait 2", "tap CoinDropButton", "wait 2", "show",
 			"click TutorialManager/button_Screen", "click GUIManager/notEnoughCoinDialog/button_Shop", "wait 1", "show",
-			"click GUIManager/shopDialog/backButton", "wait 1",
-			"click GUIManager/notEnoughCoinDialog/button_FreeCoinVideo", "wait 3",
-			"click GUIManager/incentiveRewardDialog/button_Collect", "wait 3", "show",
-		}).Concat(Enumerable.Repeat("tap CoinDropButton", 20)).Concat(new[]
-		{
-			"wait 2", "tap CoinDropButton", "wait 2", "show", "click GUIManager/notEnoughCoinDialog/backButton", "wait 1",
+			"click GUIManager/shopDialog/button_FreeCash", "wait 3", "click GUIManager/shopDialog/backButton", "wait 1", "show",
+			"click GUIManager/notEnoughCoinDialog/backButton", "wait 1",
 			"tap CoinDropButton", "wait 2", "click GUIManager/notEnoughCoinDialog/button_FreeCoin", "wait 3", "show", "quit",
 		});
 		string output = game.Run(commands.ToArray());
@@ -44,35 +41,36 @@ public class BoardTests
 		Assert.Contains("FreeCoinVideo_NotEnoughCoinDialog_Show", shows[0]);
 		Assert.DoesNotContain("FreeCoin_NotEnoughCoinDialog_Show", shows[0]);
 		Assert.Contains("[screen] popup shopDialog", shows[2]);
-		Assert.Contains("Ads_Reward_NoCoinSuccess", shows[2]);
-		Assert.Contains("widgetPrimary/m_label: 20", shows[3]);
-		Assert.DoesNotContain("[screen] popup", shows[3]);
-		// the 20 coins spent, no video ready: free coins; closed by its back button the dialog pays nothing (a tap opens it
-		// again), its free-coin button pays 10
+		// the shop's free cash took the loaded video: free coins; closed by its back button the dialog pays nothing (a tap
+		// opens it again), its free-coin button pays 10
+		Assert.Contains("widgetPremium/m_label: 4", shows[3]);
 		Assert.Contains("FreeCoin_NotEnoughCoinDialog_Show", shows[3]);
 		Assert.DoesNotContain("FreeCoinVideo_NotEnoughCoinDialog_Show", shows[3]);
-		Assert.Contains("label_FreeCoinAmount: 10", shows[4]);
-		Assert.Contains("FreeCoin_NotEnoughCoinDialog_Show", shows[4]);
-		Assert.Contains("widgetPrimary/m_label: 10", shows[5]);
+		Assert.Contains("label_FreeCoinAmount: 10", shows[3]);
+		Assert.Contains("widgetPrimary/m_label: 10", shows[4]);
 		Assert.DoesNotContain("Exception", output);
 
-		// a returning player at level 16 with no coins; the shop's free cash takes the ready video
+		// a returning player at level 16 with no coins
 		string path = Path.Combine(game.DataPath, "playerprefs.json");
 		var prefs = System.Text.Json.Nodes.JsonNode.Parse(File.ReadAllText(path));
 		prefs["PlayerCoreData::Level"]["Value"] = "16";
 		prefs["PlayerCoreData::Primary"]["Value"] = "0";
 		File.WriteAllText(path, prefs.ToJsonString());
-		string pack = game.Run("wait 1", "click GUIManager/welcomeBakcDialog/backButton", "wait 1", "click GUIManager/mainPage/button_Shop",
-			"wait 1", "click GUIManager/shopDialog/button_FreeCash", "wait 3", "click GUIManager/shopDialog/backButton", "wait 1",
-			"tap CoinDropButton", "wait 2", "click GUIManager/notEnoughCoinDialog/button_WelcomePack", "wait 1", "show",
-			"click GUIManager/offerPackDialog/button_Purchase", "wait 2", "click GUIManager/offerPackDialog/backButton", "wait 1", "show", "quit");
+		string pack = game.Run(new[] { "wait 1", "click GUIManager/welcomeBakcDialog/backButton", "wait 1",
+			"tap CoinDropButton", "wait 2", "click GUIManager/notEnoughCoinDialog/button_FreeCoinVideo", "wait 3",
+			"click GUIManager/incentiveRewardDialog/button_Collect", "wait 3", "show" }
+			.Concat(Enumerable.Repeat("tap CoinDropButton", 20)).Concat(new[] {
+			"wait 2", "tap CoinDropButton", "wait 2", "click GUIManager/notEnoughCoinDialog/button_WelcomePack", "wait 1", "show",
+			"click GUIManager/offerPackDialog/button_Purchase", "wait 2", "click GUIManager/offerPackDialog/backButton", "wait 1", "show", "quit" }).ToArray());
 		shows = pack.Split("> show");
-		Assert.Contains("[screen] popup offerPackDialog", shows[1]);
-		Assert.Contains("welcomePack/countdown:", shows[1]);
+		Assert.Contains("Ads_Reward_NoCoinSuccess", shows[0]);
+		Assert.Contains("widgetPrimary/m_label: 20", shows[1]);
+		Assert.Contains("[screen] popup offerPackDialog", shows[2]);
+		Assert.Contains("welcomePack/countdown:", shows[2]);
 		Assert.Contains("[Android] billing sku=welcomepack_999: not paid", pack);
-		Assert.Contains("[screen] popup notEnoughCoinDialog", shows[2]);
-		Assert.Contains("widgetPrimary/m_label: 0", shows[2]);
-		Assert.DoesNotContain("NotEnoughCoinDialog_Show", pack);   // neither free coins nor a video offered
+		Assert.Contains("[screen] popup notEnoughCoinDialog", shows[3]);
+		Assert.Contains("widgetPrimary/m_label: 0", shows[3]);
+		Assert.DoesNotContain("NotEnoughCoinDialog_Show", shows[1] + shows[2]);   // neither free coins nor a video offered
 	}
 
 	// J3: coins collected together pay coins and XP, show "+N" and fill the special-coin meter, which spawns special

@@ -40,8 +40,9 @@ public class OfferTests
 	// J17: once the skill buttons are unlocked (first wall coin, level 2) and 30 s have passed, the rules offer free cash
 	// (cash <= 2) and, once, a giant coin on the skill button with its tutorial; the free cash is taken for a video and paid.
 	// A video takes 30 s to load after one was shown: meanwhile the free coins of the shop are offered, whose button opens the
-	// shop; then a special coin by a gutter offers coin walls, and after the next load one by the plow a shower, each taken
-	// for a video.
+	// shop; claimed there, the offer goes. The free-cash placement used, the welcome pack is offered; a special coin by a
+	// gutter offers coin walls, taken for a video; the skill-video placement used, the skill pack is offered, and a special
+	// coin by the plow brings no shower offer.
 	[Fact]
 	public void Bonus_offers_slide_in_when_their_rules_hold_and_give_their_item_for_a_video()
 	{
@@ -55,27 +56,30 @@ public class OfferTests
 				"click GUIManager/levelUpDialog/button_collect", "wait 20", "show", "click TutorialManager/button_Screen", "wait 1",
 				"click GUIManager/mainPage/leftBonusButtons/FreePremiumCurrency/m_button/button_watchVideo", "wait 1", "show",
 				"click GUIManager/incentiveRewardDialog/button_Collect", "wait 16", "show",
-				"click GUIManager/mainPage/rightBonusButton/FreeCoins_Shop/m_button/button", "wait 1", "show", "click GUIManager/shopDialog/backButton", "wait 14",
+				"click GUIManager/mainPage/rightBonusButton/FreeCoinsShop/m_button/button", "wait 1", "show",
+				"click GUIManager/shopDialog/button_FreeCoin", "wait 3", "click GUIManager/shopDialog/backButton", "wait 14",
 				"trigger Coin1014(Clone) GutterTrackerLeft", "wait 6", "show",
-				"click GUIManager/mainPage/skillButtonManager/skill_raiseWall/button", "wait 30",
-				"trigger Coin1014(Clone) PlowTracker", "wait 6", "show",
-				"click GUIManager/mainPage/skillButtonManager/skill_coinShower/button", "wait 2", "quit" }).ToArray());
+				"click GUIManager/mainPage/skillButtonManager/skill_raiseWall/button", "wait 7", "show", "wait 23",
+				"trigger Coin1014(Clone) PlowTracker", "wait 6", "show", "quit" }).ToArray());
 
 		string offered = output.Substring(output.IndexOf("> click GUIManager/levelUpDialog/button_collect"));
-		Assert.Contains("leftBonusButtons/FreePremiumCurrency/m_button/label_Offer: Free cash for a video", offered);
-		Assert.Contains("rightBonusButton/GiantCoinVideo/m_button/label_Offer: A giant coin for a video", offered);
-		Assert.Contains("[screen] tutorial GiantCoinVideoTutorial(Clone)", offered);
-		Assert.Contains("grid_NormalReward/rewardItemNormal0/label_RewardAmount: 4", offered);
-		Assert.Contains("widgetPremium/m_label: 5", offered.Substring(offered.IndexOf("incentiveRewardDialog/button_Collect")));
-		Assert.Contains("rightBonusButton/FreeCoins_Shop/m_button/label_Offer: Free coins in the shop", offered);
-		Assert.Contains("[screen] popup shopDialog", offered);
-		Assert.Contains("leftBonusButtons/CoinWallVideo/m_button/label_Offer: Coin walls for a video", offered);
-		Assert.Contains("rightBonusButton/CoinShowerVideo/m_button/label_Offer: A coin shower for a video", offered);
-		Assert.Contains("PushEvent_Wall_ADSuccess", offered);
-		Assert.Contains("PushEvent_CoinShower_ADSuccess", offered);
+		string[] shows = offered.Split("> show");
+		Assert.Contains("leftBonusButtons/FreePremiumCurrency/m_button/label_Offer: Free cash for a video", shows[1]);
+		Assert.Contains("rightBonusButton/GiantCoinVideo/m_button/label_Offer: A giant coin for a video", shows[1]);
+		Assert.Contains("[screen] tutorial GiantCoinVideoTutorial(Clone)", shows[1]);
+		Assert.Contains("grid_NormalReward/rewardItemNormal0/label_RewardAmount: 4", shows[2]);
+		Assert.Contains("widgetPremium/m_label: 5", shows[3]);
+		Assert.Contains("rightBonusButton/FreeCoinsShop/m_button/label_Offer: Free coins in the shop", shows[3]);
+		Assert.Contains("[screen] popup shopDialog", shows[4]);
+		Assert.DoesNotContain("FreeCoinsShop/m_button/label_Offer", shows[5]);
+		Assert.Contains("rightBonusButton/WelcomePack/m_button/label_Offer: Welcome pack offer", shows[5]);
+		Assert.Contains("leftBonusButtons/CoinWallVideo/m_button/label_Offer: Coin walls for a video", shows[5]);
+		Assert.Contains("PushEvent_Wall_ADSuccess", shows[5]);
+		Assert.Contains("leftBonusButtons/SpecialOffer/m_button/label_Offer: Skill pack offer", shows[6]);
+		Assert.DoesNotContain("CoinShowerVideo", shows[7]);
 		SavedDataManager.PlayerSave save = Save(game);
 		Assert.Equal(1, save.get_int("Incentivized::FreePremium::FrequencyCapTimesShown"));
-		Assert.Equal(2, save.get_int("Incentivized::SkillToast::FrequencyCapTimesShown"));
+		Assert.Equal(1, save.get_int("Incentivized::SkillToast::FrequencyCapTimesShown"));
 	}
 
 	// J23: Escape on the main page opens the exit dialog (only the game's), and on a popup closes it; with fewer than 5

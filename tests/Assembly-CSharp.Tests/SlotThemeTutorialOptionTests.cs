@@ -7,8 +7,9 @@ public class SlotThemeTutorialOptionTests
 {
 	// J18: the slot page is refused below level 6; at level 6 (the level saved in the player's PlayerPrefs, as a returning
 	// player at that level has it) a spin uses the spin, the reels stop on a table result and its win is paid; out of spins,
-	// the video tutorial's video gives one spin, which the next spin uses; out of spins again while the next video loads,
-	// the spin is refused.
+	// the video tutorial's video gives one spin, which the next spin uses. Out of spins while the slot's video placement
+	// cools down, Spin buys a spin for 7 cash; with 3 cash it is refused and opens the not-enough-cash dialog, whose video
+	// gives 4 cash: then Spin buys the spin.
 	[Fact]
 	public void Slot_opens_at_level_6_and_spins_pay_what_the_reels_show()
 	{
@@ -43,7 +44,7 @@ public class SlotThemeTutorialOptionTests
 			Assert.True(same || reels.Distinct().Count() == 3 || reels.Count(r => r == "coin") == 2, string.Join(",", reels));
 			Assert.Equal(int.Parse(Label(before, "widgetPrimary/m_label")) + coins, int.Parse(Label(after, "widgetPrimary/m_label")));
 			Assert.Equal(int.Parse(Label(before, "widgetPremium/m_label")) + (same && reels[0] == "cash" ? 2 : 0), int.Parse(Label(after, "widgetPremium/m_label")));
-			Assert.Equal(same && reels[0] == "slot" ? "1" : null, Label(after, "widgetSlotSpins/m_label"));
+			Assert.Equal(same && reels[0] == "slot", Label(after, "widgetSlotSpins/m_label") == "1");
 			skills += same && new[] { "guard", "huge", "blast" }.Contains(reels[0]) ? 1 : 0;
 		}
 		if (Label(shows[1], "widgetSlotSpins/m_label") == null)
@@ -52,18 +53,27 @@ public class SlotThemeTutorialOptionTests
 			Assert.Contains("[Android] internalShowVideoAds()", output);
 			Assert.Contains("rewardItemNormal0/label_RewardAmount: 1", shows[2]);
 			Assert.Equal("1", Label(shows[3], "widgetSlotSpins/m_label"));
-			if (Label(shows[4], "widgetSlotSpins/m_label") == null)
-			{
-				// out of spins again while the next video loads: the spin is refused, nothing is spent or paid
-				Assert.Contains("No video is available right now.", shows[4]);
-				Assert.Contains("popup messageDialog", shows[5]);
-				Assert.Equal(Label(shows[4], "widgetPrimary/m_label"), Label(shows[5], "widgetPrimary/m_label"));
-				Assert.Equal(Label(shows[4], "widgetPremium/m_label"), Label(shows[5], "widgetPremium/m_label"));
-				Assert.Equal(1, output.Split("internalShowVideoAds()").Length - 1);
-			}
 		}
 		JsonNode prefs = Prefs(game);
 		Assert.Equal(skills, new[] { "RaiseWallCount", "DropGiantCount", "CoinShowerCount" }.Sum(key => int.Parse((string)prefs["PlayerCoreData::" + key]["Value"])));
+
+		// the slot's video was just shown (its cooldown runs); no spins, 3 cash
+		string savePath = Path.Combine(game.DataPath, "PlayerSave.data");
+		var save = PBSerializer.NDeserialize<SavedDataManager.PlayerSave>(File.ReadAllBytes(savePath));
+		save.string_save_data["Incentivized::SlotSpins::LastShownDate"] = DateTime.Now.ToBinary().ToString();
+		File.WriteAllBytes(savePath, PBSerializer.NSerialize(save));
+		SetPref(game, "PlayerCoreData::SlotSpins", 0);
+		SetPref(game, "PlayerCoreData::Premium", 3);
+		string cash = game.Run("wait 1", "click GUIManager/welcomeBakcDialog/backButton", "wait 1", "click GUIManager/mainPage/button_Slot", "wait 2",
+			"click GUIManager/slotMachinePage/button_Spin", "wait 1", "show",
+			"click GUIManager/notEnoughCashDialog/button_FreeCash", "wait 2", "click GUIManager/incentiveRewardDialog/button_Collect", "wait 2",
+			"click GUIManager/slotMachinePage/button_Spin", "wait 1", "show", "quit");
+		shows = cash.Split("> show").Skip(1).ToArray();
+		Assert.Contains("Not enough cash.", cash);
+		Assert.Contains("[screen] popup notEnoughCashDialog", shows[0]);
+		Assert.Equal(("3", "0"), (Label(shows[0], "widgetPremium/m_label"), Label(shows[0], "widgetSlotSpins/m_label")));
+		Assert.Equal(("0", "1"), (Label(shows[1], "widgetPremium/m_label"), Label(shows[1], "widgetSlotSpins/m_label")));
+		Assert.Equal(1, cash.Split("internalShowVideoAds()").Length - 1);
 	}
 
 	// J19: the theme page lists the themes with their unlock levels; a locked theme is refused; at level 6 (saved level)

@@ -85,7 +85,7 @@ public class Incentivized {
 	}
 
 	public virtual bool can_show_incentivized() {
-		return true;
+		return CooldownTimeRemaining <= 0 && (DateTime.Now > FrequencyCapResetDate || FrequencyCapTimesShown < FrequencyCap);
 	}
 	
 	
