@@ -135,13 +135,18 @@ public static class Program
 			return false;
 		GUILayout.PressNext(path.Substring(cut + 1));
 		go.SendMessage("OnGUI");
-		if (GUILayout.PressPending)
-		{
-			GUILayout.PressNext(null);
-			throw new ArgumentException("no button " + path);
-		}
+		RefuseUnpressed("no button " + path);
 		EngineHost.Step();
 		return true;
+	}
+
+	// A queued IMGUI press that no drawn button took: dropped, and the command refused.
+	static void RefuseUnpressed(string message)
+	{
+		if (!GUILayout.PressPending)
+			return;
+		GUILayout.PressNext(null);
+		throw new ArgumentException(message);
 	}
 
 	static string Cover()
@@ -169,11 +174,7 @@ public static class Program
 		}
 		if (!debugger.DrawDebuggerWindow(window))
 			throw new ArgumentException("no debugger window " + window);
-		if (GUILayout.PressPending)
-		{
-			GUILayout.PressNext(null);
-			throw new ArgumentException("no row " + path);
-		}
+		RefuseUnpressed("no row " + path);
 		if (debugger.GetDebuggerWindow(window) is DebuggerComponent.ScrollableDebuggerWindowBase drawn)
 			foreach (string item in drawn.DrawnItems)
 				Console.WriteLine("[debugger] " + item);

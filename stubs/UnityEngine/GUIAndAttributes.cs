@@ -201,7 +201,7 @@ namespace UnityEngine
         public static bool changed { get; set; }
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
-        public static bool Button(Rect position, string text) { return GUILayout.PressedButton(text); }
+        public static bool Button(Rect position, string text) { return GUILayout.Pressed(text, null); }
         public static bool Button(Rect position, string text, GUIStyle style) { return false; }
         public static bool Button(Rect position, Texture image) { return false; }
         public static bool Button(Rect position, GUIContent content) { return false; }
@@ -257,17 +257,10 @@ namespace UnityEngine
 
         public static bool PressPending { get { return s_PendingPress != null; } }
 
-        // A button that OnGUI draws at a position (GUI.Button): pressed by its text only.
-        internal static bool PressedButton(string text)
+        // A button pressed by its text, or by its row (a button that OnGUI draws at a position, GUI.Button, has none).
+        internal static bool Pressed(string text, string row)
         {
-            if (s_PendingPress == null || s_PendingPress != text) return false;
-            s_PendingPress = null;
-            return true;
-        }
-
-        static bool Pressed(string text)
-        {
-            if (s_PendingPress == null || (s_PendingPress != s_LastLabel && s_PendingPress != text)) return false;
+            if (s_PendingPress == null || (s_PendingPress != row && s_PendingPress != text)) return false;
             s_PendingPress = null;
             return true;
         }
@@ -277,8 +270,8 @@ namespace UnityEngine
         public static void Label(Texture image, params GUILayoutOption[] options) { }
         public static void Label(GUIContent content, params GUILayoutOption[] options) { }
         public static void Box(string text, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return Pressed(text); }
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Pressed(text); }
+        public static bool Button(string text, params GUILayoutOption[] options) { return Pressed(text, s_LastLabel); }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Pressed(text, s_LastLabel); }
         public static bool Button(Texture image, params GUILayoutOption[] options) { return false; }
         public static bool Button(GUIContent content, params GUILayoutOption[] options) { return false; }
         public static bool RepeatButton(string text, params GUILayoutOption[] options) { return false; }
