@@ -247,6 +247,14 @@ namespace UnityEngine
                     return ta;
                 }
             }
+            // An image file: a blank texture of its size (a PNG's width and height stand at bytes 16 and 20).
+            if (type.IsAssignableFrom(typeof(Texture2D)) && File.Exists(basePath + ".png"))
+            {
+                byte[] png = File.ReadAllBytes(basePath + ".png");
+                Texture2D texture = new Texture2D(ReadInt(png, 16), ReadInt(png, 20));
+                texture.name = Path.GetFileName(path);
+                return texture;
+            }
             if ((type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)) && File.Exists(basePath + ".prefab"))
             {
                 string prefabKey = path + "|prefab";
@@ -263,6 +271,8 @@ namespace UnityEngine
             }
             return null;
         }
+
+        static int ReadInt(byte[] bytes, int at) { return bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3]; }
 
         // The stand-in's prefab text format: each line "ComponentType, ComponentType" (root) or
         // "child/path: ComponentType, ..." (a child); '#' starts a comment line. A line

@@ -78,7 +78,7 @@ public class SlotThemeTutorialOptionTests
 
 	// J19: the theme page lists the themes with their unlock levels; a locked theme is refused; at level 6 (saved level)
 	// the level-5 theme is chosen, the machine changes to it when the page closes, and the choice is saved. The theme button
-	// shows once a prize was collected: the test gives the save that flag.
+	// shows once a prize was collected: the test gives the save that flag. Each theme drawing loads (a blank placeholder).
 	[Fact]
 	public void Theme_page_lists_themes_by_level_and_the_chosen_theme_is_used_and_saved()
 	{
@@ -108,6 +108,7 @@ public class SlotThemeTutorialOptionTests
 
 		string again = game.Run("wait 1", "click GUIManager/welcomeBakcDialog/backButton", "wait 1", "click GUIManager/mainPage/button_MachineTheme", "wait 2", "show", "quit");
 		Assert.Contains("grid/themeItem(Clone)/Selected/label_Selected: Selected", again);
+		Assert.DoesNotContain("Machine theme drawing is null", level1 + level6 + again);
 	}
 
 	// J21: on a first play the coin-attack prompt shows on the first coin attack and is dismissed by a tap, is not shown again,
