@@ -1,7 +1,7 @@
 // The build's scene list, as the scene files would hold it: scene "Loading" and scene "Main" with the root objects that
 // the game reaches by .Instance, FindObjectOfType or GameObject.Find and that no code creates, and the values the scene
 // sets beyond the engine stand-in's filling of references (arrays of popups, the machine prefab with its coins, ...);
-// scene "Test" with the first commit's test drivers (Scenes.Test.cs).
+// scene "Test" with the first commit's test driver TestTest (Scenes.Test.cs).
 using System;
 using System.Linq;
 using System.Reflection;
@@ -25,7 +25,7 @@ public static partial class Scenes
 		typeof(CoinEffectGiant), typeof(CoinEffectGift), typeof(CoinEffectWave), typeof(BonusItemsManager),
 		typeof(BonusItemsSale), typeof(EffectManager), typeof(ToastHelper), typeof(PerformanceTracker),
 		typeof(MusicManager), typeof(SoundManager), typeof(UIManagerBase), typeof(UIEventManager),
-		typeof(Platform), typeof(InputManager), typeof(DetectorCollection), typeof(DetectorGutter),
+		typeof(Platform), typeof(InputManager), typeof(DetectorCollection), typeof(DetectorGutter), typeof(TestPlatform),
 	};
 
 	// The boosts BoostManager finds among its children, with the type each is set to.

@@ -25,7 +25,7 @@ public class ToolTests
 
 	// J27: in scene "Test" TestTest opens the daily bonus after the fake loading: today's day pays once, a second press
 	// that day pays nothing; a day later day 1 is refused and day 2 pays. R opens the rate dialog, Escape closes it, and
-	// with no window open shows the exit dialog.
+	// with no window open shows the exit dialog. Rate is kept in the player's save; nothing throws before the quit.
 	[Fact]
 	public void Doodle_daily_bonus_pays_each_days_reward_once()
 	{
@@ -44,8 +44,12 @@ public class ToolTests
 
 		prefs["BonusTime"]["Value"] = (long.Parse((string)prefs["BonusTime"]["Value"]) - 24 * 3600).ToString();
 		File.WriteAllText(path, prefs.ToJsonString());
-		game.Run("click bonusItemPrefab(Clone)[1]", "wait 1", "key D", "wait 1", "click bonusItemPrefab(Clone)[2]", "wait 1", "quit");
+		string dayTwo = game.Run("click bonusItemPrefab(Clone)[1]", "wait 1", "key D", "wait 1", "click bonusItemPrefab(Clone)[2]", "wait 1",
+			"key R", "wait 1", "click dialogRate/buttonRate", "wait 1", "key Escape", "wait 1", "click dialogExit/buttonClose", "wait 1", "quit");
 		Assert.Equal("225", (string)JsonNode.Parse(File.ReadAllText(path))["UserCoins"]["Value"]);
+		Assert.Contains("[Android] internalRating()", dayTwo);
+		Assert.DoesNotContain("Exception", output.Remove(output.LastIndexOf("> quit")) + dayTwo.Remove(dayTwo.LastIndexOf("> quit")));
+		Assert.True(SGF.PBSerializer.NDeserialize<SavedDataManager.PlayerSave>(File.ReadAllBytes(Path.Combine(game.DataPath, "PlayerSave.data"))).rateClicked);
 	}
 
 	// J28: the prize-quest config is kept in the save through protobuf as the save sets it out.
@@ -66,19 +70,21 @@ public class ToolTests
 		Assert.Equal(("2003", 638000000000000000L, 3600, 2, 638000000100000000L), (config.iconID, config.questStartTime, config.duration, config.index, config.deliveryStartTime));
 	}
 
-	// J29: TestPlatform's buttons in scene "Test" reach the ad platform: banner shown and hidden, an interstitial, a rewarded
-	// video whose callback arrives; a button the panel does not draw is refused.
+	// J29: TestPlatform's buttons in scene "Main" reach the ad platform: banner shown and hidden, an interstitial, a rewarded
+	// video whose callback arrives and that the game counts; a button the panel does not draw is refused.
 	[Fact]
 	public void Ad_test_panel_buttons_reach_the_ad_platform()
 	{
-		using var game = new Game { Scene = "Test" };
-		string output = game.Run("click TestPlatform/Show BannerAds", "click TestPlatform/Hide BannerAds", "click TestPlatform/Show FulllScreenAds",
+		using var game = new Game();
+		string output = game.Run("wait 1", "click TestPlatform/Show BannerAds", "click TestPlatform/Hide BannerAds", "click TestPlatform/Show FulllScreenAds",
 			"click TestPlatform/Show VideoAds", "wait 1", "click TestPlatform/Show Nope", "quit");
 		string panel = output.Substring(output.IndexOf("> click"));
 		Assert.Contains("[Android] internalShowAdsBanner()", panel);
 		Assert.Contains("[Android] internalHideAdsBanner()", panel);
 		Assert.Contains("internalShowAdsInterstitial(): interstitial shown and closed", panel);
 		Assert.Contains("Platform Video Ads [Closed] CallBack", panel);
+		Assert.Contains("DailyQuest: complete \"Watch videos\"", panel);
+		Assert.DoesNotContain("Exception", output);
 		Assert.Contains("[host] no button TestPlatform/Show Nope", panel);
 	}
 }
