@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's Application, PlayerPrefs, Resources, Debug, Screen, SystemInfo and Android bridge: engine not available here.
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -251,7 +252,7 @@ namespace UnityEngine
             if (type.IsAssignableFrom(typeof(Texture2D)) && File.Exists(basePath + ".png"))
             {
                 byte[] png = File.ReadAllBytes(basePath + ".png");
-                Texture2D texture = new Texture2D(ReadInt(png, 16), ReadInt(png, 20));
+                Texture2D texture = new Texture2D(BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(png.AsSpan(20)));
                 texture.name = Path.GetFileName(path);
                 return texture;
             }
@@ -271,8 +272,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        static int ReadInt(byte[] bytes, int at) { return bytes[at] << 24 | bytes[at + 1] << 16 | bytes[at + 2] << 8 | bytes[at + 3]; }
 
         // The stand-in's prefab text format: each line "ComponentType, ComponentType" (root) or
         // "child/path: ComponentType, ..." (a child); '#' starts a comment line. A line

@@ -129,7 +129,7 @@ public class SkillTests
 		File.WriteAllText(prefsPath, prefs.ToJsonString());
 	}
 
-	static SavedDataManager.PlayerSave ReadSave(Game game)
+	internal static SavedDataManager.PlayerSave ReadSave(Game game)
 	{
 		using FileStream file = File.OpenRead(Path.Combine(game.DataPath, "PlayerSave.data"));
 		return ProtoBuf.Serializer.Deserialize<SavedDataManager.PlayerSave>(file);

@@ -49,7 +49,7 @@ public class ToolTests
 		Assert.Equal("225", (string)JsonNode.Parse(File.ReadAllText(path))["UserCoins"]["Value"]);
 		Assert.Contains("[Android] internalRating()", dayTwo);
 		Assert.DoesNotContain("Exception", output.Remove(output.LastIndexOf("> quit")) + dayTwo.Remove(dayTwo.LastIndexOf("> quit")));
-		Assert.True(SGF.PBSerializer.NDeserialize<SavedDataManager.PlayerSave>(File.ReadAllBytes(Path.Combine(game.DataPath, "PlayerSave.data"))).rateClicked);
+		Assert.True(SkillTests.ReadSave(game).rateClicked);
 	}
 
 	// J28: the prize-quest config is kept in the save through protobuf as the save sets it out.
