@@ -881,7 +881,8 @@ public class MainPage : GUIPage
 
 	private void SortLeftButton(Transform newTransform, int targetIndex)
 	{
-		leftActivateButtons.Add(new ButtonLocation(targetIndex, newTransform));
+		if (!leftActivateButtons.Exists(b => b.button == newTransform))
+			leftActivateButtons.Add(new ButtonLocation(targetIndex, newTransform));
 		leftActivateButtons.Sort(CompareButtonPriority);
 
 		for (int i = 0; i < leftActivateButtons.Count; i++)
