@@ -300,7 +300,7 @@ public class BezierPath : MonoBehaviour
         else if(m_options.FaceNextPoint)
         {
             var localScale = m_target.localScale;
-            m_target.localScale = new Vector3(Mathf.Abs(localScale.x) * direction.x >= position.x ? 1 : -1, localScale.y, localScale.z);
+            m_target.localScale = new Vector3(Mathf.Abs(localScale.x) * (direction.x >= 0f ? 1 : -1), localScale.y, localScale.z);
         }
     }
 
