@@ -207,6 +207,7 @@ public class PiggyBankDialog : GUIPopup
 	{
 		if (SavedDataManager.playerSave.pendingRewardPlayerResource == null) {
 			Debug.Log ("Pending Player Resourcs Dictionary is Empty!");
+			return;
 		}
 
 		var rewardDelay = 0f;
@@ -249,18 +250,26 @@ public class PiggyBankDialog : GUIPopup
 	IEnumerator DelayFlyoff(float delay) { 
 		yield return new WaitForSeconds (delay);
 
+		var didFlyoff = false;
+
 		foreach (var reward in SavedDataManager.playerSave.pendingRewardPlayerResource) {
 			MSingletonMonoBehaviour<PlayerStats>.Instance.AddAmount (reward.Key, reward.Value, PlayerResourceChangeType.PiggyBank);
 
 			// Handle Flyoff animation
 			if (reward.Key == PlayerResourceType.PrimaryCurrency || reward.Key == PlayerResourceType.PremiumCurrency) { 
 				DoFlyoffAnimation (reward, coinFlyoffStartLocation);
+				didFlyoff = true;
 			} else if (rewardFlyoffStartLocationDic.ContainsKey (reward.Key)) { 
 				DoFlyoffAnimation (reward, rewardFlyoffStartLocationDic [reward.Key]);
+				didFlyoff = true;
 			} 
 		}
 
 		SavedDataManager.playerSave.pendingRewardPlayerResource.Clear ();
+
+		if (!didFlyoff) {
+			SetLockState (false);
+		}
 	}
 
 	void DoFlyoffAnimation(KeyValuePair<PlayerResourceType, int> reward, Transform startLocation) {
