@@ -46,10 +46,12 @@ public class ItemBurst : MSingletonNormal<ItemBurst>
 	{
 	  var coroutine = effect.burst_spawn_coroutine();
 
-		m_coroutine_queue.Dequeue();
+		// エフェクトのコルーチンを実行する。
+		while (coroutine.MoveNext()) {
+		  yield return coroutine.Current;
+		}
 
-		// エフェクトのコルーチンを返す。
-		return coroutine;
+		m_coroutine_queue.Dequeue();
 	}
 
   //============================================================================
