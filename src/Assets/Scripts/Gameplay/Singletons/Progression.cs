@@ -463,13 +463,13 @@ public class Progression : Module<Progression> {
         while (start < end)
         {
             int mid = start + (end - start) / 2;
-            if (DataManager.levelDataList[mid].level_min < levelIndex)
+            if (DataManager.levelDataList[mid].level_min <= levelIndex)
                 start = mid + 1;
             else
                 end = mid;
         }
 
-        currentLevelData = start < length ? DataManager.levelDataList[start] : DataManager.levelDataList[length - 1];
+        currentLevelData = DataManager.levelDataList[start > 0 ? start - 1 : 0];
         parameter_a = currentLevelData.parameter_a;
         parameter_b = currentLevelData.parameter_b;
     }
