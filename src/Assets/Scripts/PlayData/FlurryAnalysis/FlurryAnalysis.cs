@@ -761,7 +761,7 @@ public class FlurryAnalysis
             value = $"{clampLevel}+";
         }
         else {
-            int clampCount = (currentLevel - unlockLevel) % 5;
+            int clampCount = (currentLevel - unlockLevel) / 5;
             int level1 = (clampCount + 1) * 5;
             int level2 = (clampCount + 2) * 5;
             value = string.Format(Value_BadgeLevelTemplate, level1, level2);
