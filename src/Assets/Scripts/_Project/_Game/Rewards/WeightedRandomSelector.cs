@@ -135,9 +135,9 @@ public class WeightedRandomSelector
                 increase_weight(item);
             }
 
-            if (chosen_item == "Wall" && CoinWallCoinCountThresholdMet)
+            if (pair.Key == "Wall" && CoinWallCoinCountThresholdMet)
             {
-                float weight = ABVariables.get_float("CoinWeights" + "." + chosen_item + ".Initial");
+                float weight = ABVariables.get_float("CoinWeights" + "." + pair.Key + ".Initial");
                 if( item.Weight > weight )
                     item.Weight = weight;
             }
