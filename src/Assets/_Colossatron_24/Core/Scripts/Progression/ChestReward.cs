@@ -39,7 +39,7 @@ public class ChestRewardData : IWeightedObject
             if(childReward == null)
                 GenerateNewChildReward();
 
-            return childReward.RewardID;
+            return childReward != null ? childReward.RewardID : reward_id;
         }
     }
     public float Weight {get{return weight;}}
