@@ -930,9 +930,9 @@ public static class SavedDataManager
 			if (string.IsNullOrEmpty(save_key_base_string)) {
 				return;
 			}
-			delete_key(save_key_base_string + "_TX", SaveKeyType.Other);
-			delete_key(save_key_base_string + "_TY", SaveKeyType.Other);
-			delete_key(save_key_base_string + "_TZ", SaveKeyType.Other);
+			delete_key(save_key_base_string + "TX", SaveKeyType.Other);
+			delete_key(save_key_base_string + "TY", SaveKeyType.Other);
+			delete_key(save_key_base_string + "TZ", SaveKeyType.Other);
 		}
 
 		public void delete_transform_rotation(string save_key_base_string)
@@ -940,9 +940,9 @@ public static class SavedDataManager
 			if (string.IsNullOrEmpty(save_key_base_string)) {
 				return;
 			}
-			delete_key(save_key_base_string + "_RX", SaveKeyType.Other);
-			delete_key(save_key_base_string + "_RY", SaveKeyType.Other);
-			delete_key(save_key_base_string + "_RZ", SaveKeyType.Other);
+			delete_key(save_key_base_string + "RX", SaveKeyType.Other);
+			delete_key(save_key_base_string + "RY", SaveKeyType.Other);
+			delete_key(save_key_base_string + "RZ", SaveKeyType.Other);
 		}
 
 		public void delete_transform_scale(string save_key_base_string)
@@ -950,9 +950,9 @@ public static class SavedDataManager
 			if (string.IsNullOrEmpty(save_key_base_string)) {
 				return;
 			}
-			delete_key(save_key_base_string + "_SX", SaveKeyType.Other);
-			delete_key(save_key_base_string + "_SY", SaveKeyType.Other);
-			delete_key(save_key_base_string + "_SZ", SaveKeyType.Other);
+			delete_key(save_key_base_string + "SX", SaveKeyType.Other);
+			delete_key(save_key_base_string + "SY", SaveKeyType.Other);
+			delete_key(save_key_base_string + "SZ", SaveKeyType.Other);
 		}
 
 		public bool GetPlayerUpgradeLevel(UpgradeType upgradeType, int maxValue, out int result) {
