@@ -43,7 +43,7 @@ public class BadgePurchaseConfirmDialog : GUIPopup {
 	{
 		AK.Timer.Cancel (purchaseButtonUpdateTimer);
 		//reset it to zero scale
-		window.DOScale(0, 0.3f).SetEase(Ease.InBack).OnComplete(()=>{
+		window.DOScale(0, 0.3f).SetEase(Ease.InBack).SetUpdate (true).OnComplete(()=>{
 			base.HideGUIPopup(onHideComplete);
 		});
 	}
