@@ -104,6 +104,7 @@ public class WelcomeBackDialog : GUIPopup
         ShowInternal();
 
         offlineRegenAmount = regenAmount;
+        alreadyClaimedReward = false;
 
         helperWindow.gameObject.SetActive(true);
         helperWindow.transform.localScale = Vector3.zero;
