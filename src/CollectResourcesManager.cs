@@ -149,7 +149,18 @@ public class CollectResourcesManager : Module<CollectResourcesManager>
             {
                 temp.DOLocalMove(target, collectDuration).SetDelay(index * collectDelay).SetUpdate(true).OnComplete(() =>
                 {
+                    if (showText && widget != null)
+                    {
+                        string text = (amount >= 0 ? "+" : "-") + Mathf.Abs(amount).ToString();
+                        FlyoffManager.Instance.ShowText(widget, text, flyoffTextDepth);
+                    }
                     Destroy(temp.gameObject);
+                    if (widget != null)
+                    {
+                        widget.unpause();
+                        widget.StartImpact();
+                        widget.StopImpact();
+                    }
                 });
             }
             else if (i == currentResources.Count - 1)
