@@ -165,7 +165,7 @@ public class DataManager
 
                     for ( int j = 0; j < badgeThemeList [ i ].Badges.Length; j ++ ) {
 
-                        if ( data.RewardID == badgeThemeList [ i ].Badges [ j ] && badgeThemeList [ i ].unlock_level < data.level_min ) {
+                        if ( data.RewardID == badgeThemeList [ i ].Badges [ j ] && data.level_min < badgeThemeList [ i ].unlock_level ) {
                             Debug.LogError ( "Badge Chest Reward ID: " + kv.Key + " level min less than unlock level" );
                         }
 
@@ -225,6 +225,7 @@ public class DataManager
             for ( int level = 1; level < 100; level ++  ) {
 
                 mLevel = level;
+                tempList.Clear ( );
                 for ( int i = 0; i < rDataList.Count; ++ i ) {
                     if ( rDataList [ i ].guarantee ) {
                         tempList.Add ( rDataList [ i ] );
@@ -245,6 +246,7 @@ public class DataManager
             for ( int level = 1; level < 6; level ++  ) {
 
                 vipLevel = level;
+                tempList.Clear ( );
                 for ( int i = 0; i < rDataList.Count; ++ i ) {
                     if ( rDataList [ i ].guarantee ) {
                         tempList.Add ( rDataList [ i ] );
