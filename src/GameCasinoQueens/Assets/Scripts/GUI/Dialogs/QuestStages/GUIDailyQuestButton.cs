@@ -153,6 +153,11 @@ public class GUIDailyQuestButton : MonoBehaviour {
 
         button_Chest.transform.DOLocalMoveX(-7f, 0.3f).OnComplete(() =>
         {
+            if (IsShowingChestEntry)
+            {
+                return;
+            }
+
             if (chestDisplay != null)
             {
                 Destroy(chestDisplay.gameObject);
