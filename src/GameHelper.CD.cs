@@ -124,7 +124,7 @@ public static class GameHelperCD
 		if (obj != null)
 		{
 			obj.name = obj.name.Replace("(Clone)", null);
-			s_instantiated_singletons[obj.name] = instantiated;
+			s_instantiated_singletons[typeof(T).FullName] = instantiated;
 		}
 
 		return instantiated as T;
@@ -200,7 +200,7 @@ public static class GameHelperCD
 	{
 		if (depth == 0)
 		{
-			return get_sorted_components_in_direct_children<T>(transform, false);
+			return get_sorted_components_in_direct_children<T>(transform, include_inactive);
 		}
 
 		List<T> children = new List<T>(transform.childCount);
@@ -731,6 +731,11 @@ public static class GameHelperCD
                 t = time / duration;
             }
 			yield return WAIT_FOR_END_OF_FRAME;
+		}
+
+		if (target != null)
+		{
+			target.localPosition = end_position;
 		}
 	}
 
