@@ -997,6 +997,7 @@ public class SlotMachinePage : GUIPage
 	private void ShowCollectButton()
 	{
 		sprite_CollectButton.alpha = 1;
+		button_Collect.enabled = true;
 		button_Collect.gameObject.SetActive(true);
 		button_Collect.transform.localScale = Vector3.zero;
 		button_Collect.transform.DOScale(1, 0.5f).SetEase(Ease.OutBounce).SetUpdate(true);
@@ -1033,6 +1034,7 @@ public class SlotMachinePage : GUIPage
 					break;
 			}
 
+			button_Collect.enabled = false;
 			HideCollectButton();
 			AK.Timer.Register(2.5f, SpinComplete);
 		}
