@@ -159,6 +159,7 @@ public class IncentiveRewardDialog : GUIPopup
 
             MSingletonMonoBehaviour<PlayerStats>.Instance.AddAmount(resourcesTyep, amount, PlayerResourceChangeType.IncentiveAd);
             MSingletonMonoBehaviour<CollectResourcesManager>.Instance.CollectResources(resourcesTyep, amount, button_Collect.transform.localPosition, targetWorldPos, uiTagetWidget);
+            skipReward = true;
         }
     }
 

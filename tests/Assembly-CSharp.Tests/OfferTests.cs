@@ -16,7 +16,8 @@ public class OfferTests
 	}
 
 	// J16: 30 s without a touch show an interstitial (none earlier, none while the shop is open); the exit dialog's coins
-	// for a video play the video, the reward dialog pays on collect, and the placement counts the view in the save.
+	// for a video play the video, the reward dialog pays once on collect (also when tapped twice while it closes), and the
+	// placement counts the view in the save.
 	[Fact]
 	public void Idle_interstitial_and_a_rewarded_video_paid_by_the_reward_dialog()
 	{
@@ -24,7 +25,8 @@ public class OfferTests
 		string output = game.Run(new[] { "wait 1", "tap CoinDropButton", "wait 29", "wait 2", "click GUIManager/mainPage/button_Shop", "wait 40", "key Escape", "wait 1" }
 			.Concat(Repeat(41, "tap CoinDropButton"))
 			.Concat(new[] { "wait 1", "key Escape", "wait 1", "show", "click GUIManager/exitDialogWithFreeCoin/btn_FreeCoinVideo", "wait 2",
-				"click GUIManager/incentiveRewardDialog/button_Collect", "wait 2", "show", "quit" }).ToArray());
+				"click GUIManager/incentiveRewardDialog/button_Collect", "click GUIManager/incentiveRewardDialog/button_Collect", "wait 2", "show",
+				"quit" }).ToArray());
 		Assert.DoesNotContain("ShowInterstitial", Between(output, "> wait 29", "> wait 2"));
 		Assert.Contains("ShowInterstitial", Between(output, "> wait 2", "> click"));
 		Assert.DoesNotContain("ShowInterstitial", Between(output, "> wait 40", "> key Escape"));
