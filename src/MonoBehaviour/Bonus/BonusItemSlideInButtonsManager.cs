@@ -172,9 +172,10 @@ public class BonusItemSlideInButtonsManager : Module<BonusItemSlideInButtonsMana
 			return;
 		}
 
+		bool was_active = button.Active;
 		button.hide_immediate();
 
-		if (on_bonus_button_dismissed != null && !button.Active)
+		if (on_bonus_button_dismissed != null && was_active && !button.Active)
 		{
 			on_bonus_button_dismissed(button_name);
 		}
