@@ -152,12 +152,13 @@ public class CoinWall : MonoBehaviour {
     /// </summary>
     public void raise()
     {
+        WallState previous_state = m_state;
         start_raise();
 
         if (coin_wall_activated_event != null)
             coin_wall_activated_event();
 
-        if (m_state != WallState.FullyLowered && m_state != WallState.Lowering && coin_walls_time_boosted_event != null)
+        if (previous_state != WallState.FullyLowered && previous_state != WallState.Lowering && coin_walls_time_boosted_event != null)
             coin_walls_time_boosted_event();
     }
 
