@@ -936,7 +936,7 @@ public class PrizeManager : Module<PrizeManager> {
             return null;
         }
 
-        if (collection_to_examine.contains_rarity(rarity)) {
+        if (!collection_to_examine.contains_rarity(rarity)) {
             return null;
         }
 
