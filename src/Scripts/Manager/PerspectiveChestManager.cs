@@ -100,6 +100,10 @@ public class PerspectiveChestManager : Module<PerspectiveChestManager>
 
         if (amount == 0)
         {
+            if (onComplete != null)
+            {
+                onComplete();
+            }
             return;
         }
 
@@ -122,6 +126,10 @@ public class PerspectiveChestManager : Module<PerspectiveChestManager>
 
         if (config == null)
         {
+            if (onComplete != null)
+            {
+                onComplete();
+            }
             return;
         }
 
@@ -180,8 +188,24 @@ public class PerspectiveChestManager : Module<PerspectiveChestManager>
                 temp.DOLocalMove(target, collectDuration)
                     .SetDelay(timeItem)
                     .OnComplete(() => {
+                        if (showText && widget != null)
+                        {
+                            string text = (amount >= 0 ? "+" : "-") + amount.ToString();
+                            FlyoffManager.Instance.ShowText(widget, text, 31);
+                        }
                         Destroy(temp.gameObject);
 
+                        if (widget != null)
+                        {
+                            widget.unpause();
+                            widget.StartImpact();
+                            widget.StopImpact();
+                        }
+
+                        if (onComplete != null)
+                        {
+                            onComplete();
+                        }
                     })
                     .SetUpdate(true);
 
@@ -220,6 +244,11 @@ public class PerspectiveChestManager : Module<PerspectiveChestManager>
                         if (widget != null)
                         {
                             widget.StopImpact();
+                        }
+
+                        if (onComplete != null)
+                        {
+                            onComplete();
                         }
 
                     })
