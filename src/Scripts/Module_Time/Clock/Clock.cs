@@ -58,9 +58,10 @@ public class Clock
 			return;
 		}
 
-		for (int i = 0; i < m_children.Count; ++i)
+		Clock[] children = m_children.ToArray();
+		for (int i = 0; i < children.Length; ++i)
 		{
-			m_parent.add_child(m_children[i]);
+			m_parent.add_child(children[i]);
 		}
 
 		m_parent.remove_child(this);
@@ -133,7 +134,7 @@ public class Clock
 
 		if (child_clock.m_parent != null)
 		{
-			child_clock.m_parent.remove_child(this);
+			child_clock.m_parent.remove_child(child_clock);
 		}
 
 		child_clock.m_parent = this;
