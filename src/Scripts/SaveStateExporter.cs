@@ -102,7 +102,7 @@ public class SaveStateExporter : ScriptableObject
 	{
 		if (dictionary == null)
 		{
-			return null;
+			return new byte[0];
 		}
 
 		int pair_count = dictionary.Count;
