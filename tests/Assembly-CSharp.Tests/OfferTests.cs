@@ -16,14 +16,14 @@ public class OfferTests
 	}
 
 	// J16: 30 s without a touch show an interstitial (none earlier, none while the shop is open); the exit dialog's coins
-	// for a video play the video, the reward dialog pays once on collect (also when tapped twice while it closes), and the
-	// placement counts the view in the save.
+	// for a video (offered 180 s after the start) play the video, the reward dialog pays once on collect (also when tapped
+	// twice while it closes), and the placement counts the view in the save.
 	[Fact]
 	public void Idle_interstitial_and_a_rewarded_video_paid_by_the_reward_dialog()
 	{
 		using var game = new Game();
-		string output = game.Run(new[] { "wait 1", "tap CoinDropButton", "wait 29", "wait 2", "click GUIManager/mainPage/button_Shop", "wait 40", "key Escape", "wait 1" }
-			.Concat(Repeat(41, "tap CoinDropButton"))
+		string output = game.Run(new[] { "wait 1", "tap CoinDropButton", "wait 29", "wait 2", "click GUIManager/mainPage/button_Shop", "wait 40", "key Escape", "wait 1", "wait 110" }
+			.Concat(Repeat(43, "tap CoinDropButton"))
 			.Concat(new[] { "wait 1", "key Escape", "wait 1", "show", "click GUIManager/exitDialogWithFreeCoin/btn_FreeCoinVideo", "wait 2",
 				"click GUIManager/incentiveRewardDialog/button_Collect", "click GUIManager/incentiveRewardDialog/button_Collect", "wait 2", "show",
 				"quit" }).ToArray());
@@ -85,13 +85,13 @@ public class OfferTests
 	}
 
 	// J23: Escape on the main page opens the exit dialog (only the game's), and on a popup closes it; with fewer than 5
-	// coins and no video for 180 s the exit dialog gives 10 free coins; its yes quits the game.
+	// coins within 180 s of the start or of a video the exit dialog gives 10 free coins; its yes quits the game.
 	[Fact]
 	public void Escape_opens_the_exit_dialog_or_free_coins_with_few_coins_and_closes_popups()
 	{
 		using var game = new Game();
-		string output = game.Run(new[] { "wait 1", "key Escape", "wait 1", "show", "key Escape", "wait 1", "show", "wait 180" }
-			.Concat(Repeat(45, "tap CoinDropButton"))
+		string output = game.Run(new[] { "wait 1", "key Escape", "wait 1", "show", "key Escape", "wait 1", "show" }
+			.Concat(Repeat(42, "tap CoinDropButton"))
 			.Concat(new[] { "wait 2", "key Escape", "wait 1", "show", "click GUIManager/exitDialogWithFreeCoin/btn_FreeCoin", "wait 2", "show",
 				"key Escape", "wait 1", "click GUIManager/exitDialog/affirmativeButton", "show" }).ToArray());
 		string[] screens = output.Split("> show");

@@ -118,7 +118,7 @@ public class AppMain : Module<AppMain>
                     {
                         if (ExistDefaultPopUp)
                         {
-                            bool Free = !(IsAdsReady) || IsNotInAdsCoolDown;
+                            bool Free = !(IsAdsReady) || !IsNotInAdsCoolDown;
                             GUIManager.ExitDialogWithFreeCoin.Show(!Free, Free ? _dd.free_reward : _dd.video_reward);
                         }
                         else
