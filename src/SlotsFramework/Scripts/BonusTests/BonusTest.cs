@@ -148,9 +148,12 @@ public class BonusTest : MonoBehaviour
         {
             Debug.Log(bonusTestType);
         }
-        Duration = bonusTestData.duration;
-        DisplayCooldown = bonusTestData.cooldown;
-        Priority = bonusTestData.priority;
+        else
+        {
+            Duration = bonusTestData.duration;
+            DisplayCooldown = bonusTestData.cooldown;
+            Priority = bonusTestData.priority;
+        }
         
         LastDisplayCountValue = -DisplayCooldown;
         IsCooldownExpired = true;
