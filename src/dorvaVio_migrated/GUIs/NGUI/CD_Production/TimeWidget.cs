@@ -6,7 +6,7 @@ public class TimeWidget : MonoBehaviour
   private UILabel m_cached_ui_label;
   private bool m_visible = false;
 
-  private static Timer s_text_update_heartbeat_timer = new Timer(null, null);
+  private Timer m_text_update_heartbeat_timer = new Timer(null, null);
   private Timer m_timer;
 
   void Awake()
@@ -18,7 +18,7 @@ public class TimeWidget : MonoBehaviour
   {
     if (m_visible)
     {
-      s_text_update_heartbeat_timer.update();
+      m_text_update_heartbeat_timer.update();
     }
   }
 
@@ -37,7 +37,7 @@ public class TimeWidget : MonoBehaviour
   {
     m_timer = timer;
     update_text_field_heartbeat_listener();
-    s_text_update_heartbeat_timer.init_repeating_timer(1, update_text_field_heartbeat_listener);
+    m_text_update_heartbeat_timer.init_repeating_timer(1, update_text_field_heartbeat_listener);
   }
 
   void update_text_field_heartbeat_listener()
