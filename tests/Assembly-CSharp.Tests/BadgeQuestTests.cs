@@ -47,7 +47,7 @@ public class BadgeQuestTests
 		return int.Parse(Regex.Match(text, Regex.Escape(label) + @": (\d+)").Groups[1].Value);
 	}
 
-	// J9: at level 5 the spawn timer spawns the first badge; collected, it is a piece of the Egypt theme with its stars,
+	// At level 5 the spawn timer spawns the first badge; collected, it is a piece of the Egypt theme with its stars,
 	// shown on the badge page and in the theme dialog; buying a spawn is refused without enough cash and, at the lower
 	// price of a shorter remaining time, spawns a badge and restarts the timer.
 	[Fact]
@@ -110,7 +110,7 @@ public class BadgeQuestTests
 		Assert.Contains("label_PurchasePrice: 6", screens[6]);
 	}
 
-	// J12: the day's quests come from QuestData group 1; play advances them (drops, coins, a coin attack, a video); a
+	// The day's quests come from QuestData group 1; play advances them (drops, coins, a coin attack, a video); a
 	// completed quest's chest is claimed once, its dash points count, its advance stage follows; an unfinished quest
 	// refuses; the progress survives restarts; the middle dash chest opens at 75 of the page's 150 dash points.
 	[Fact]

@@ -3,7 +3,7 @@ using Xunit;
 
 public class BoardTests
 {
-	// J2 + J3: a tap on the board drops a coin for one coin; the coin falling into the collection detector pays it back.
+	// A tap on the board drops a coin for one coin; the coin falling into the collection detector pays it back.
 	[Fact]
 	public void Tapped_coin_costs_one_and_pays_when_collected()
 	{
@@ -15,7 +15,7 @@ public class BoardTests
 		Assert.Contains("label_CoinIncrement: +1", output);
 	}
 
-	// J2: with every coin spent a tap drops nothing and opens the not-enough-coin dialog, which offers coins for a video;
+	// With every coin spent a tap drops nothing and opens the not-enough-coin dialog, which offers coins for a video;
 	// its shop button opens the shop. While the next video loads (30 s, here after the shop's free cash) the dialog offers
 	// free coins instead (DetainmentData up to level 5: 10), paid only by their button, not on closing. Above level 15 (no
 	// row) its video pays 20; while that video placement cools down it offers the welcome pack, whose purchase billing
@@ -73,7 +73,7 @@ public class BoardTests
 		Assert.DoesNotContain("NotEnoughCoinDialog_Show", shows[1] + shows[2]);   // neither free coins nor a video offered
 	}
 
-	// J3: coins collected together pay coins and XP, show "+N" and fill the special-coin meter, which spawns special
+	// Coins collected together pay coins and XP, show "+N" and fill the special-coin meter, which spawns special
 	// coins on the board; a coin in the gutter pays nothing; the board is saved on quit and back after a restart.
 	[Fact]
 	public void Collected_coins_pay_and_fill_the_meter_and_the_board_survives_a_restart()
@@ -111,7 +111,7 @@ public class BoardTests
 		return PBSerializer.NDeserialize<SavedDataManager.PlayerSave>(File.ReadAllBytes(Path.Combine(game.DataPath, "PlayerSave.data")));
 	}
 
-	// J25: the shop's free coins fly to the coin counters, which count up to the new amount.
+	// The shop's free coins fly to the coin counters, which count up to the new amount.
 	[Fact]
 	public void Free_coins_fly_to_the_counters_which_count_up()
 	{

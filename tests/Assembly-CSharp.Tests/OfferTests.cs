@@ -15,7 +15,7 @@ public class OfferTests
 		return output.Substring(start, output.IndexOf(to, start + from.Length) - start);
 	}
 
-	// J16: 30 s without a touch show an interstitial (none earlier, none while the shop is open); the exit dialog's coins
+	// 30 s without a touch show an interstitial (none earlier, none while the shop is open); the exit dialog's coins
 	// for a video (offered 180 s after the start) play the video, the reward dialog pays once on collect (also when tapped
 	// twice while it closes), and the placement counts the view in the save.
 	[Fact]
@@ -39,7 +39,7 @@ public class OfferTests
 		Assert.Equal(1, save.get_int("Incentivized::GlobalFrequencyCapTimesShown"));
 	}
 
-	// J17: once the skill buttons are unlocked (first wall coin, level 2) and 30 s have passed, the rules offer free cash
+	// Once the skill buttons are unlocked (first wall coin, level 2) and 30 s have passed, the rules offer free cash
 	// (cash <= 2) and, once, a giant coin on the skill button with its tutorial; the free cash is taken for a video and paid.
 	// A video takes 30 s to load after one was shown: meanwhile the free coins of the shop are offered, whose button opens the
 	// shop; claimed there, the offer goes. The free-cash placement used, the welcome pack is offered; a special coin by a
@@ -84,7 +84,7 @@ public class OfferTests
 		Assert.Equal(1, save.get_int("Incentivized::SkillToast::FrequencyCapTimesShown"));
 	}
 
-	// J23: Escape on the main page opens the exit dialog (only the game's), and on a popup closes it; with fewer than 5
+	// Escape on the main page opens the exit dialog (only the game's), and on a popup closes it; with fewer than 5
 	// coins within 180 s of the start or of a video the exit dialog gives 10 free coins; its yes quits the game.
 	[Fact]
 	public void Escape_opens_the_exit_dialog_or_free_coins_with_few_coins_and_closes_popups()

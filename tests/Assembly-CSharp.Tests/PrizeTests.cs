@@ -35,7 +35,7 @@ public class PrizeTests
 
 	static string[] FirstPrizeCollected() => Commands(Play(2), CollectCameraPrizes, "wait 2", "click button_Prize", "wait 1");
 
-	// J8: a prize spawned by play counts into its line; the page lists the lines; with its toys and the cash a tier
+	// A prize spawned by play counts into its line; the page lists the lines; with its toys and the cash a tier
 	// upgrade raises the line's upgrade; the line's prizes bought for cash land on the board; a toy sells for coins.
 	[Fact]
 	public void Prizes_fill_a_line_that_is_upgraded_bought_and_sold()
@@ -65,7 +65,7 @@ public class PrizeTests
 		Assert.Equal(1, Pref(game, "collectable.Camera.3"));
 	}
 
-	// J8: a tier upgrade without enough cash is refused and spends nothing.
+	// A tier upgrade without enough cash is refused and spends nothing.
 	[Fact]
 	public void Tier_upgrade_is_refused_without_enough_cash()
 	{
@@ -79,7 +79,7 @@ public class PrizeTests
 		Assert.Equal(3, Pref(game, "PlayerCoreData::Premium"));
 	}
 
-	// J10: with few coins left the quest chest shortcut opens the log-in quest's chest; its rewards are parked as
+	// With few coins left the quest chest shortcut opens the log-in quest's chest; its rewards are parked as
 	// pending when it opens, and what the player did not tap through is paid when the next start shows the main page.
 	[Fact]
 	public void Chest_rewards_are_pending_and_paid_on_the_next_start()
@@ -99,7 +99,7 @@ public class PrizeTests
 		Assert.Equal(1, Pref(game, "PlayerCoreData::RaiseWallCount") + Pref(game, "PlayerCoreData::CoinShowerCount"));
 	}
 
-	// J11: fifty coins spent (six of them collected back, too few XP for a level-up dialog) bring the mystery box; collected,
+	// Fifty coins spent (six of them collected back, too few XP for a level-up dialog) bring the mystery box; collected,
 	// it opens its dialog with a reward that a video doubles. While no video is ready (30 s after one was shown, here the
 	// welcome back's video for coins) the dialog offers the double for 7 cash instead: paid by a returning player with 7
 	// cash, then refused at the next box (less than 7 cash left): the shop opens over the dialog. That third box of the day

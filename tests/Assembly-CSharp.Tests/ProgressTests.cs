@@ -46,7 +46,7 @@ public class ProgressTests
 		return SGF.PBSerializer.NDeserialize<SavedDataManager.PlayerSave>(File.ReadAllBytes(Path.Combine(game.DataPath, "PlayerSave.data")));
 	}
 
-	// J4: XP from coins raises the level at LevelData's thresholds (10, 20, 30, then 45 XP); each level-up dialog is
+	// XP from coins raises the level at LevelData's thresholds (10, 20, 30, then 45 XP); each level-up dialog is
 	// collected before play goes on, which pays the row's reward; the VIP points of level 5 raise VIP 0 -> 1 and open the
 	// VIP dialog; level 5 opens the rate prompt and rating goes to Android; the level page shows the level.
 	[Fact]
@@ -82,7 +82,7 @@ public class ProgressTests
 		Assert.True(LoadSave(game).rateClicked);
 	}
 
-	// J20: while playing a coin comes every 60 s up to the limit of 50 (46; 3 coins of the start layout collected: 49; 50);
+	// While playing a coin comes every 60 s up to the limit of 50 (46; 3 coins of the start layout collected: 49; 50);
 	// after 2 hours away the welcome back offers the offline coins (one a 120 s, up to the limit: 11) and, above 10, a video
 	// doubles them.
 	[Fact]
@@ -107,7 +107,7 @@ public class ProgressTests
 		Assert.Contains("widgetPrimary/m_label: 61", screens[3]);
 	}
 
-	// J20: x3 costs 10 cash: refused without them (the dialog stays, nothing paid), paid with them.
+	// X3 costs 10 cash: refused without them (the dialog stays, nothing paid), paid with them.
 	[Fact]
 	public void Welcome_back_triple_is_refused_without_ten_cash_and_paid_with_them()
 	{
@@ -127,7 +127,7 @@ public class ProgressTests
 		Assert.Contains("widgetPremium/m_label: 2", paid);
 	}
 
-	// J24: quit saves coins, cash, XP, level and the coins on the board; a new start restores them.
+	// Quit saves coins, cash, XP, level and the coins on the board; a new start restores them.
 	[Fact]
 	public void Quit_saves_the_player_and_a_new_start_restores_it()
 	{
@@ -149,7 +149,7 @@ public class ProgressTests
 		Assert.Equal(onBoard, LoadSave(game).get_int("ItemStorage.NumCollectables.RedBrick"));
 	}
 
-	// J24: a save of version 3.8_A with upgrade levels is migrated once: the update-compensation dialog pays
+	// A save of version 3.8_A with upgrade levels is migrated once: the update-compensation dialog pays
 	// (upgrade 13 at 3, 15 and 14 at 2: 6 + 6 + 6 cash; upgrade 4 at 1: 20 coins).
 	[Fact]
 	public void Old_save_is_migrated_and_compensated_once()

@@ -15,7 +15,7 @@ public class ShopTests
 		File.WriteAllText(path, prefs.ToJsonString());
 	}
 
-	// J13: guttered coins are saved in the pig; the dialog shows them and the break price; breaking goes to billing, which
+	// Guttered coins are saved in the pig; the dialog shows them and the break price; breaking goes to billing, which
 	// does not pay, so the pig keeps its coins.
 	[Fact]
 	public void Piggy_bank_saves_guttered_coins_and_breaking_goes_to_billing()
@@ -31,7 +31,7 @@ public class ShopTests
 		Assert.Equal(2, output.Split("label_SavedCoinAmount:  3").Length - 1);
 	}
 
-	// J14: cash packs go to billing (unpaid); a coin pack without the cash opens the not-enough-cash dialog; free coins once
+	// Cash packs go to billing (unpaid); a coin pack without the cash opens the not-enough-cash dialog; free coins once
 	// per 12 hours, also after a restart; free cash for a video.
 	[Fact]
 	public void Shop_bills_cash_packs_refuses_coin_pack_without_cash_and_gives_free_coins_once()
@@ -58,7 +58,7 @@ public class ShopTests
 		Assert.Contains("label_FreeCoinTimeRemaining: 11:59:", again);
 	}
 
-	// J15: the skill pack without the cash sends the player to the shop; the welcome pack goes to billing, which does not pay.
+	// The skill pack without the cash sends the player to the shop; the welcome pack goes to billing, which does not pay.
 	[Fact]
 	public void Skill_pack_needs_cash_and_welcome_pack_goes_to_billing()
 	{
@@ -76,7 +76,7 @@ public class ShopTests
 		Assert.Contains("widgetPremium/m_label: 0", last);
 	}
 
-	// J13-J15 paid: with the billing stand-in set to pay (this test's own call), the game runs in this process on a save at
+	// Paid purchases: with the billing stand-in set to pay (this test's own call), the game runs in this process on a save at
 	// level 7 with 3 coins in the pig. Cash packs deliver cash and VIP points (enough for VIP 2);
 	// a coin pack is bought with cash at the VIP bonus; the skill pack is bought with cash; the welcome pack is delivered; the
 	// pig breaks free at VIP 2, its rewards fly off and the dialog closes by Escape and its back button.

@@ -6,7 +6,7 @@ public class SkillTests
 	const string Skills = "GUIManager/mainPage/skillButtonManager/";
 	const string CloseWelcomeBack = "click GUIManager/welcomeBakcDialog/backButton";
 
-	// J5: the giant coin from stock drops a giant coin whose landing shakes the board, the walls from stock rise for their
+	// The giant coin from stock drops a giant coin whose landing shakes the board, the walls from stock rise for their
 	// 30 s, the shower is bought for 10 cash; with 5 cash left a second shower is refused.
 	[Fact]
 	public void Skill_buttons_use_stock_then_cash_and_act_on_the_board()
@@ -38,7 +38,7 @@ public class SkillTests
 		Assert.True(ReadSave(game).get_int("ItemStorage.NumCollectables.RedBrick", 0) >= 6 + 10, output);
 	}
 
-	// J6: boost coins collected from the board queue their sequences (overlay, then the boost); quit in the middle, the
+	// Boost coins collected from the board queue their sequences (overlay, then the boost); quit in the middle, the
 	// rest runs after the restart: the mega push, the giant coin shower (its giant coins), the coin tower. A timed boost
 	// doubles the shake points, is extended for 8 cash in the active boost dialog and still runs after the restart; the
 	// bonus mode ends after its time.
@@ -79,7 +79,7 @@ public class SkillTests
 		Assert.Equal("3", Prefs(game, "CoinTowerState"));
 	}
 
-	// J18/J10: the slot's jackpot pays jackpot coins (1006) into the pending rewards: on the next start they drop on the
+	// The slot's jackpot pays jackpot coins (1006) into the pending rewards: on the next start they drop on the
 	// board, and one collected runs the jackpot sequence.
 	[Fact]
 	public void Slot_jackpot_coins_drop_from_the_pending_rewards_and_run_the_jackpot()
@@ -97,7 +97,7 @@ public class SkillTests
 		Assert.Equal(new[] { 0 }, ReadSave(game).pendingCommands);
 	}
 
-	// J7: 330 shake points pay for a small shake (325); the next press is refused; a coin into the gutter adds a point.
+	// 330 shake points pay for a small shake (325); the next press is refused; a coin into the gutter adds a point.
 	[Fact]
 	public void Shake_spends_shake_points_and_is_refused_without_them()
 	{

@@ -5,7 +5,7 @@ using Xunit;
 
 public class SlotThemeTutorialOptionTests
 {
-	// J18: the slot page is refused below level 6; at level 6 (the level saved in the player's PlayerPrefs, as a returning
+	// The slot page is refused below level 6; at level 6 (the level saved in the player's PlayerPrefs, as a returning
 	// player at that level has it) a spin uses the spin, the reels stop on a table result and its win is paid; out of spins,
 	// the video tutorial's video gives one spin, which the next spin uses. Out of spins while the slot's video placement
 	// cools down, Spin buys a spin for 7 cash; with 3 cash it is refused and opens the not-enough-cash dialog, whose video
@@ -76,7 +76,7 @@ public class SlotThemeTutorialOptionTests
 		Assert.Equal(1, cash.Split("internalShowVideoAds()").Length - 1);
 	}
 
-	// J19: the theme page lists the themes with their unlock levels; a locked theme is refused; at level 6 (saved level)
+	// The theme page lists the themes with their unlock levels; a locked theme is refused; at level 6 (saved level)
 	// the level-5 theme is chosen, the machine changes to it when the page closes, and the choice is saved. The theme button
 	// shows once a prize was collected: the test gives the save that flag. Each theme drawing loads (a blank placeholder).
 	[Fact]
@@ -111,7 +111,7 @@ public class SlotThemeTutorialOptionTests
 		Assert.DoesNotContain("Machine theme drawing is null", level1 + level6 + again);
 	}
 
-	// J21: on a first play the coin-attack prompt shows on the first coin attack and is dismissed by a tap, is not shown again,
+	// On a first play the coin-attack prompt shows on the first coin attack and is dismissed by a tap, is not shown again,
 	// and, the level-2 reward collected and every coin spent, the out-of-coins prompt shows in its turn; both are saved as
 	// done. The first special coins follow the game's FTUE script (FTUESpawnSystem.SpecialCoinScript): a wall coin ("Teal"),
 	// then a giant coin ("Red").
@@ -146,7 +146,7 @@ public class SlotThemeTutorialOptionTests
 		Assert.True(save.int_save_data["FTUESpawnManager.CoinIndexKey"] >= 2);
 	}
 
-	// J22: the options dialog turns music, sound, vibration and notifications off; after a restart they are still off
+	// The options dialog turns music, sound, vibration and notifications off; after a restart they are still off
 	// (the notification toggle turns them back on).
 	[Fact]
 	public void Options_toggle_music_sound_vibration_notifications_and_are_kept()

@@ -2,7 +2,7 @@ using Xunit;
 
 public class StartTests
 {
-	// J1: a new player starts on the main page with the starting coins; the second start finds the save and welcomes back.
+	// A new player starts on the main page with the starting coins; the second start finds the save and welcomes back.
 	[Fact]
 	public void Start_shows_main_page_and_a_restart_welcomes_back()
 	{

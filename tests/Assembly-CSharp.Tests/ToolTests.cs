@@ -4,7 +4,7 @@ using Xunit;
 
 public class ToolTests
 {
-	// J26: the debugger's windows: the statistics count the play, a cheat acts on the game, the special-coin rows drop
+	// The debugger's windows: the statistics count the play, a cheat acts on the game, the special-coin rows drop
 	// their coins (tower 1017, giant coin shower 1002, jackpot 1006), an unknown row is refused.
 	[Fact]
 	public void Debugger_windows_count_play_and_cheats_act()
@@ -23,7 +23,7 @@ public class ToolTests
 		Assert.DoesNotContain("no object", output);
 	}
 
-	// J27: in scene "Test" TestTest opens the daily bonus after the fake loading: today's day pays once, a second press
+	// In scene "Test" TestTest opens the daily bonus after the fake loading: today's day pays once, a second press
 	// that day pays nothing; a day later day 1 is refused and day 2 pays. R opens the rate dialog, Escape closes it, and
 	// with no window open shows the exit dialog. Rate is kept in the player's save; nothing throws before the quit.
 	[Fact]
@@ -52,7 +52,7 @@ public class ToolTests
 		Assert.True(SkillTests.ReadSave(game).rateClicked);
 	}
 
-	// J28: the prize-quest config is kept in the save through protobuf as the save sets it out.
+	// The prize-quest config is kept in the save through protobuf as the save sets it out.
 	[Fact]
 	public void Prize_quest_config_round_trips_through_the_save()
 	{
@@ -70,7 +70,7 @@ public class ToolTests
 		Assert.Equal(("2003", 638000000000000000L, 3600, 2, 638000000100000000L), (config.iconID, config.questStartTime, config.duration, config.index, config.deliveryStartTime));
 	}
 
-	// J29: TestPlatform's buttons in scene "Main" reach the ad platform: banner shown and hidden, an interstitial, a rewarded
+	// TestPlatform's buttons in scene "Main" reach the ad platform: banner shown and hidden, an interstitial, a rewarded
 	// video whose callback arrives and that the game counts; a button the panel does not draw is refused.
 	[Fact]
 	public void Ad_test_panel_buttons_reach_the_ad_platform()
