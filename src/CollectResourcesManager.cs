@@ -31,7 +31,7 @@ public class CollectResourcesManager : Module<CollectResourcesManager>
     }
 
     public void CollectResources(PlayerResourceType type, int amount, Vector3 original, Vector3 target,
-        WidgetPlayerResource widget, bool showText = true, Action onComplete = null, int iconsFlyoffCount = 31)
+        WidgetPlayerResource widget, bool showText = true, Action onComplete = null, int flyoffTextDepth = 31)
     {
         original = original - Vector3.forward * 100f;
       
@@ -131,7 +131,7 @@ public class CollectResourcesManager : Module<CollectResourcesManager>
             }
         }
 
-        this.ExecuteAfterDelay_Extend(spreadOutDuration + currentResources.Count * spreadOutDelay, () => { FlyToTarget(target , widget , amount, showText , iconsFlyoffCount , currentResources);
+        this.ExecuteAfterDelay_Extend(spreadOutDuration + currentResources.Count * spreadOutDelay, () => { FlyToTarget(target , widget , amount, showText , flyoffTextDepth , currentResources);
             onComplete?.Invoke();
         });
     }

@@ -380,7 +380,7 @@ public class ShopDialog : GUIPopup
         int cashAmount = Constant.VideoReward.FREE_CASH_A;
         MSingletonMonoBehaviour<CollectResourcesManager>.Instance.CollectResources(PlayerResourceType.PremiumCurrency, cashAmount,
                 freeCashIconLocation.localPosition, GUIManager.UIRoot.transform.InverseTransformPoint(widgetPremium.FlyoffDestination.position),
-                widgetPremium, iconsFlyoffCount: 31);
+                widgetPremium, flyoffTextDepth: 31);
         MSingletonMonoBehaviour<PlayerStats>.Instance.AddAmount(PlayerResourceType.PremiumCurrency, cashAmount, PlayerResourceChangeType.IncentiveAd);
         UpdateFreeCashButtonDisplay();
     }

@@ -56,10 +56,10 @@ public class UpdateCompensationDialog : GUIPopup
     {
         MSingletonMonoBehaviour<CollectResourcesManager>.Instance.CollectResources(PlayerResourceType.PrimaryCurrency, 
             coinAmount, location_CoinOrigin.localPosition, GUIManager.MainPage.PrimaryCurrencyIconLocation, 
-            GUIManager.MainPage.WidgetPrimary, iconsFlyoffCount: 31);
+            GUIManager.MainPage.WidgetPrimary, flyoffTextDepth: 31);
         MSingletonMonoBehaviour<CollectResourcesManager>.Instance.CollectResources(PlayerResourceType.PremiumCurrency, 
             cashAmount, location_CashOrigin.localPosition, GUIManager.MainPage.PremiumCurrencyIconLocation, 
-            GUIManager.MainPage.WidgetPremium, iconsFlyoffCount: 31);
+            GUIManager.MainPage.WidgetPremium, flyoffTextDepth: 31);
         MSingletonMonoBehaviour<PlayerStats>.Instance.AddAmount(PlayerResourceType.PrimaryCurrency, coinAmount, PlayerResourceChangeType.Compensation);
         MSingletonMonoBehaviour<PlayerStats>.Instance.AddAmount(PlayerResourceType.PremiumCurrency, cashAmount, PlayerResourceChangeType.Compensation);
 
