@@ -71,11 +71,6 @@ public class CallbackRegistry : ICallbackRegistry {
             {
                 next_registry = find_next_registry(ref game_object_transform);
             }
-            // Move up one
-            if (next_registry != search_start_registry && game_object_transform != null)
-            {
-                game_object_transform = game_object_transform.parent;
-            }
         }
 
         // Move Up the parent stacks until we find another ICallbackRegistry
