@@ -149,15 +149,17 @@ public class ProgressTests
 		Assert.Equal(onBoard, LoadSave(game).get_int("ItemStorage.NumCollectables.RedBrick"));
 	}
 
-	// A save of version 3.8_A with upgrade levels is migrated once: the update-compensation dialog pays
-	// (upgrade 13 at 3, 15 and 14 at 2: 6 + 6 + 6 cash; upgrade 4 at 1: 20 coins).
-	[Fact]
-	public void Old_save_is_migrated_and_compensated_once()
+	// A save of version 3.8_A or 3.3_A with upgrade levels is migrated once: the
+	// update-compensation dialog pays (upgrade 13 at 3, 15 and 14 at 2: 6 + 6 + 6 cash; upgrade 4 at 1: 20 coins).
+	[Theory]
+	[InlineData("3.8_A")]
+	[InlineData("3.3_A")]
+	public void Old_save_is_migrated_and_compensated_once(string version)
 	{
 		using var game = new Game();
 		game.Run("quit");
 		SavedDataManager.PlayerSave save = LoadSave(game);
-		save.version = "3.8_A";
+		save.version = version;
 		save.playerUpgradeLevelNoGC[13] = 3;
 		save.playerUpgradeLevelNoGC[15] = 2;
 		save.playerUpgradeLevelNoGC[14] = 2;
@@ -169,7 +171,7 @@ public class ProgressTests
 
 		string migrated = game.Run("wait 1", "click GUIManager/welcomeBakcDialog/backButton", "wait 2", "show",
 			"click GUIManager/updateCompensationDialog/button_Collect", "wait 2", "show", "quit");
-		Assert.Contains("Last Version: 3.8_A", migrated);
+		Assert.Contains("Last Version: " + version, migrated);
 		string[] screens = migrated.Split("> show");
 		Assert.Contains("popup updateCompensationDialog", screens[1]);
 		Assert.Contains("label_Cash: 18", screens[1]);

@@ -297,7 +297,7 @@ public class PrizeManager : Module<PrizeManager> {
             DataManager.lastVersion == "3.7_B" ||
             DataManager.lastVersion == "3.6_A" ||
             DataManager.lastVersion == "3.6_B" || 
-            DataManager.lastVersion == "3.3_B" ||
+            DataManager.lastVersion == "3.3_A" ||
             DataManager.lastVersion == "3.3_B"
             )
         {
