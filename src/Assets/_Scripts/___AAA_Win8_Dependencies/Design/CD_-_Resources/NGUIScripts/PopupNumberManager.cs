@@ -1,37 +1,48 @@
 using UnityEngine;
 
-public class PopupNumber : MonoBehaviour, IResetable
+public class PopupNumberManager : MonoBehaviour
 {
-	[SerializeField]
-	private UILabel label;
-	[SerializeField]
-	private float FloatUpwardSpeed = 0.1f;
-	private float momentFadeOutStarted;
-	private const float FadeOutDuration = 1f;
-
-	public void Actuate(string textToDisplay, Color textColor)
-    {
-        this.label.text = textToDisplay;
-        this.label.color = textColor;
-		DG.Tweening.DOTween.To(()=>label.alpha, x=> label.alpha = x, 0, FadeOutDuration);
-		momentFadeOutStarted = Time.time;
+    [SerializeField]
+    private PopupNumber popupNumberPrefab;
+    [SerializeField]
+    private Transform PopupNumberPool;
+    private static GameObjectPool<PopupNumber> objectPool;
+    private const float DefaultPopupLocalScale = 1;
+	
+	public void Initialize()
+	{
+        PopupNumber tempTemplatePopUpNumber = Instantiate(popupNumberPrefab) as PopupNumber;
+        tempTemplatePopUpNumber.transform.SetParent(PopupNumberPool);
+        objectPool = new GameObjectPool<PopupNumber>(tempTemplatePopUpNumber);
 	}
 
-    void Update()
+    public void Recycle(PopupNumber popupNumberCanvas)
     {
-        if (Time.time > momentFadeOutStarted + FadeOutDuration)
+        objectPool.Recycle(ref popupNumberCanvas);
+    }
+
+    public void CreateNewPopup(Vector3 popupCreationPoint, string textToDisplay, Color textColor, float size = 0)
+    {
+        var popUpCanvas = objectPool.GetFree();
+
+        if (popUpCanvas == null)
         {
-			GUIManager.PopupNumberManager.Recycle(this);
-			return;
-		}
-		this.transform.localPosition += FloatUpwardSpeed * Vector3.up;
-	}
+            return;
+        }
 
-    public void Reset()
-    {
-        this.label.alpha = 1f;
-        this.transform.localScale = Vector3.one;
-        this.transform.position = Vector3.up * 1000f;
-        this.enabled = false;
+        popUpCanvas.transform.SetParent(this.transform);
+        popUpCanvas.Actuate(textToDisplay, textColor);
+        popUpCanvas.enabled = true;
+        popupCreationPoint.y = popupCreationPoint.y > -300 ? -330 : -530;
+        popUpCanvas.transform.localPosition = popupCreationPoint;
+        popUpCanvas.transform.localRotation = Quaternion.identity;
+        if (size != 0)
+        {
+            popUpCanvas.transform.localScale = new Vector3(size, size, size);
+        }
+        else
+        {
+            popUpCanvas.transform.localScale = new Vector3(DefaultPopupLocalScale, DefaultPopupLocalScale, DefaultPopupLocalScale);
+        }
     }
 }
