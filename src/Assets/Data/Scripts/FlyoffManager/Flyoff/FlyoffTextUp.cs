@@ -17,7 +17,11 @@ public class FlyoffTextUp : FlyoffBase
       build_paths();
 
     var target_trans = options.BezierOptions.End as Transform;
-    if (target_trans != null && target_trans.position.y <= options.ChoreographyOrigin.transform.position.y + options.ChoreographyOriginOffset.y)
+    if (this is FlyoffTextDown)
+    {
+      // FlyoffTextDown.play has chosen its path already
+    }
+    else if (target_trans != null && target_trans.position.y <= options.ChoreographyOrigin.transform.position.y + options.ChoreographyOriginOffset.y)
     {
       m_bezier.Points = m_path_shifted;
     }
